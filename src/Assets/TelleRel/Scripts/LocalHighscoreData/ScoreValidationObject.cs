@@ -1,0 +1,10 @@
+namespace TelleRel.Scripts.LocalHighscoreData
+{
+    public class ScoreValidationObject
+    {
+        public string leaderboard_id;
+        public string leaderboard_family;
+        public string user_id;
+        public int score;
+    }
+}

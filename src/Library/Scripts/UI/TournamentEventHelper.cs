@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Library.Scripts.UI
+{
+    public class TournamentEventHelper : MonoBehaviour
+    {
+        public void ShowLeaderboard(string leaderboard)
+        {
+        }
+    }
+}

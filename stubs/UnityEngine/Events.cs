@@ -1,0 +1,46 @@
+// Stand-in for Unity's events (UnityEngine.Events): listeners are kept and invoked in order. They count as serialized,
+// so a clone's listeners that pointed into the original hierarchy point into the clone.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        [SerializeField] List<UnityAction> m_Calls = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
+
+        public void Invoke()
+        {
+            foreach (UnityAction call in m_Calls.ToArray())
+                call();
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        [SerializeField] List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in m_Calls.ToArray())
+                call(arg0);
+        }
+    }
+}

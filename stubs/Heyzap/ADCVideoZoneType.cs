@@ -1,0 +1,7 @@
+// Stand-in for AdColony's ADCVideoZoneType (global namespace); only named as a type by ADCVideoZone.
+public enum ADCVideoZoneType
+{
+    None,
+    Interstitial,
+    V4VC
+}

@@ -1565,7 +1565,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 		else {
 			moveCameraDown (null);
 		}
-		txt_mode.text = "S SEED \n#" + (seed-10000+1) ;
+		txt_mode.text = "D SEED \n#" + (seed-10000+1) ;
 	}
 
 	void gotoOptions()
@@ -1872,7 +1872,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 
 	public void startGameDoubleSeeded() {
 		modeName = doubleSeededModeName;
-		txt_mode.text = "S SEED \n#" + (seed-10000+1) ;
+		txt_mode.text = "D SEED \n#" + (seed-10000+1) ;
 		scoringHand.cribbageMode = false;
 		dealGame();
 		setupGameDefaults();

@@ -15,25 +15,25 @@ public class PayoutTable : MonoBehaviour {
 			vegasPayouts[i] = 0;
 		}
 		
-		payouts[ (int)HandManager.HandQuality.Placeholder ] = 0;
-		payouts[ (int)HandManager.HandQuality.Placed ] = 0;
-		payouts[ (int)HandManager.HandQuality.Pair ] = 10;
-		payouts[ (int)HandManager.HandQuality.Straight3 ] = 20;
-		payouts[ (int)HandManager.HandQuality.FifteenCombo ] = 20;
+		payouts[ (int)HandManager.HandQuality.Nothing ] = 0;
+		payouts[ (int)HandManager.HandQuality.RowFail ] = 0;
+		payouts[ (int)HandManager.HandQuality.OnePair ] = 10;
+		payouts[ (int)HandManager.HandQuality.ThreeCardStraight ] = 20;
+		payouts[ (int)HandManager.HandQuality.Fifteen ] = 20;
 		payouts[ (int)HandManager.HandQuality.ThreeOfAKind ] = 30;
-		payouts[ (int)HandManager.HandQuality.Straight5 ] = 50;
+		payouts[ (int)HandManager.HandQuality.Straight ] = 50;
 		payouts[ (int)HandManager.HandQuality.FullHouse ] = 70;
 		payouts[ (int)HandManager.HandQuality.Flush ] = 90;
 		payouts[ (int)HandManager.HandQuality.FourOfAKind ] = 100;
 		payouts[ (int)HandManager.HandQuality.StraightFlush ] = 150;
 		
-		vegasPayouts[ (int)HandManager.HandQuality.Placeholder ] = 0;
-		vegasPayouts[ (int)HandManager.HandQuality.Placed ] = 0;
-		vegasPayouts[ (int)HandManager.HandQuality.Pair ] = 1;
-		vegasPayouts[ (int)HandManager.HandQuality.Straight3 ] = 2;
-		vegasPayouts[ (int)HandManager.HandQuality.FifteenCombo ] = 2;
+		vegasPayouts[ (int)HandManager.HandQuality.Nothing ] = 0;
+		vegasPayouts[ (int)HandManager.HandQuality.RowFail ] = 0;
+		vegasPayouts[ (int)HandManager.HandQuality.OnePair ] = 1;
+		vegasPayouts[ (int)HandManager.HandQuality.ThreeCardStraight ] = 2;
+		vegasPayouts[ (int)HandManager.HandQuality.Fifteen ] = 2;
 		vegasPayouts[ (int)HandManager.HandQuality.ThreeOfAKind ] = 3;
-		vegasPayouts[ (int)HandManager.HandQuality.Straight5 ] = 5;
+		vegasPayouts[ (int)HandManager.HandQuality.Straight ] = 5;
 		vegasPayouts[ (int)HandManager.HandQuality.FullHouse ] = 8;
 		vegasPayouts[ (int)HandManager.HandQuality.Flush ] = 10;
 		vegasPayouts[ (int)HandManager.HandQuality.FourOfAKind ] = 20;
@@ -59,37 +59,37 @@ public class PayoutTable : MonoBehaviour {
 			default:
 				handTitle = "error";
 				break;
-			case HandManager.HandQuality.Placeholder:
+			case HandManager.HandQuality.Nothing:
 				handTitle = string.Empty;
 				break;
-			case HandManager.HandQuality.InvalidWrap:
+			case HandManager.HandQuality.CardFlush3Fail:
 				handTitle = "<#ED4857><size=93%>Flushes must be 5 cards</size></color>";
 				break;
-			case HandManager.HandQuality.InvalidFlush:
+			case HandManager.HandQuality.CardFlush4Fail:
 				handTitle = "<#ED4857><size=93%>Flushes must be 5 cards</size></color>";
 				break;
-			case HandManager.HandQuality.Invalid3:
+			case HandManager.HandQuality.CardStraight4Fail:
 				handTitle = "<#ED4857><size=93%>3 or 5 card straights only</size></color>";
 				break;
-			case HandManager.HandQuality.InvalidTwoPair:
+			case HandManager.HandQuality.TwoPairFail:
 				handTitle = "<#ED4857><size=83%>Two Pair isn't a hand in Sage :(</size></color>";
 				break;
-			case HandManager.HandQuality.Placed:
+			case HandManager.HandQuality.RowFail:
 				handTitle = "<#ED4857><size=93%>You must use at least 2 rows</size></color>";
 				break;
-			case HandManager.HandQuality.Pair:
+			case HandManager.HandQuality.OnePair:
 				handTitle = "Pair";
 				break;
-			case HandManager.HandQuality.Straight3:
+			case HandManager.HandQuality.ThreeCardStraight:
 				handTitle = "3 Card Straight";
 				break;
-			case HandManager.HandQuality.FifteenCombo:
+			case HandManager.HandQuality.Fifteen:
 				handTitle = "Fifteen";
 				break;
 			case HandManager.HandQuality.ThreeOfAKind:
 				handTitle = "3 Of A Kind";
 				break;
-			case HandManager.HandQuality.Straight5:
+			case HandManager.HandQuality.Straight:
 				handTitle = "5 Card Straight";
 				break;
 			case HandManager.HandQuality.FullHouse:

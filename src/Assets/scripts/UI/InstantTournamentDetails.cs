@@ -11,6 +11,7 @@ using static TelleRel.Scripts.LocalHighscoreData.LocalHighscoreListManager;
 
 namespace Library.Scripts.UI
 {
+    using Button = UnityEngine.UI.Button;
     public class InstantTournamentDetails : MonoBehaviour
     {
 #pragma warning disable 0649

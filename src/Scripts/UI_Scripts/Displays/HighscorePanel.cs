@@ -9,6 +9,7 @@ using UnityEngine.UI;
 
 namespace Library.Scripts.UI.Displays
 {
+    using Button = UnityEngine.UI.Button;
     public class HighscorePanel : Panel
     {
         private const int SCORE_TABLE_SIZE = 10;

@@ -9,6 +9,7 @@ using PridaLia.Utils;
 
 namespace Library.Scripts.UI.Displays
 {
+    using Button = UnityEngine.UI.Button;
     public class PopupPanel : Panel
     {
         [SerializeField] private TMP_Text m_titleText;

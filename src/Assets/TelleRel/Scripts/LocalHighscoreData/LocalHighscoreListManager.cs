@@ -156,6 +156,17 @@ namespace TelleRel.Scripts.LocalHighscoreData
             }
         }
 
+        // leaderboardId is "TELLEREL_<seed>_<family>". cb is called once: with the cloud's answer, or a failure after 30 s.
+        public System.Collections.IEnumerator GetLeaderboardCoroutine(string leaderboardId, System.Action<LeaderboardResults> cb)
+        {
+            var parts = leaderboardId.Split(new[] { '_' }, 3);
+            LeaderboardResults results = null;
+            cloudLeaderboardsManager.GetLeaderboard(parts[1], parts[2], 1, 100, SCORE_PLATFORM_FOR_SYNC, null, r => results = r);
+            var timeout = Time.time + 30f;
+            yield return new WaitUntil(() => results != null || Time.time > timeout);
+            cb(results ?? new LeaderboardResults(false, "No answer from the leaderboards", null));
+        }
+
         public LocalHighscoreList getScores(string prefix, string seed)
         {
             return groups.ContainsKey(prefix) ? groups[prefix].getScores(seed) : null;

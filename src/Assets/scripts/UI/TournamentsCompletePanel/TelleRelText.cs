@@ -8,6 +8,7 @@ using static CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs;
 
 namespace Library.Scripts.UI.TournamentsCompletePanel
 {
+    using Button = UnityEngine.UI.Button;
     public class TelleRelText : MonoBehaviour
     {
 #pragma warning disable 0414

@@ -1,0 +1,27 @@
+using System;
+
+namespace TelleRel.Scripts.LocalHighscoreData.iOS
+{
+    // One page of one leaderboard.
+    [Serializable]
+    public class ScoreBoardIdentity
+    {
+        public string family;
+        public string seed;
+        public int page;
+
+        public ScoreBoardIdentity(string family, string seed, int page)
+        {
+            this.family = family;
+            this.seed = seed;
+            this.page = page;
+        }
+
+        public string id => family + seed + page;
+
+        public override string ToString()
+        {
+            return id;
+        }
+    }
+}

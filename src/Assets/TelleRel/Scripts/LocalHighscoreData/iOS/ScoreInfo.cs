@@ -1,0 +1,18 @@
+using System;
+
+namespace TelleRel.Scripts.LocalHighscoreData.iOS
+{
+    // One row of a score table.
+    [Serializable]
+    public class ScoreInfo
+    {
+        public string name;
+        public string score;
+
+        public ScoreInfo(string name, string score)
+        {
+            this.name = name;
+            this.score = score;
+        }
+    }
+}

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using CodeStage.AntiCheat.ObscuredTypes;
+using Library.Scripts.Managers;
+using TelleRel.Scripts.LocalHighscoreData;
+
+namespace Library.Scripts.Utils
+{
+    // The Insta tournament schedule. Tournaments run back to back in play windows of TournamentLength counted from
+    // Epoch. A tournament's id is the UTC end of its window as "yyyyMMddHHmmss": fixed width, so ids sort in time
+    // order. Its results are final when its window ends.
+    public static class TournamentUtils
+    {
+        private const string IdFormat = "yyyyMMddHHmmss";
+        private const int DefaultLengthSeconds = 3600;
+        private static readonly DateTime Epoch = new DateTime(2018, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+        private static readonly TimeSpan KeepResults = TimeSpan.FromDays(7);
+
+        public static DateTime? Current => DateTime.UtcNow;
+
+        // The schedule is known once server settings have been received, on this run or an earlier one (cached).
+        public static bool TournamentAvailable =>
+            ServerSettingsManager.Instance.areSettingsReceived || ObscuredPrefs.HasKey("serverSettings");
+
+        public static TimeSpan? TournamentLength
+        {
+            get
+            {
+                int seconds = Settings.instance.forceTournamentLengthSeconds;
+                if (seconds <= 0)
+                {
+                    seconds = ServerSettingsManager.Instance.getInt("tournamentLengthSeconds", DefaultLengthSeconds);
+                }
+                return TimeSpan.FromSeconds(seconds);
+            }
+        }
+
+        // The id of the window that holds time.
+        private static string GetTournamentId(DateTime time)
+        {
+            long length = TournamentLength.Value.Ticks;
+            long window = (time - Epoch).Ticks / length;
+            return (Epoch + TimeSpan.FromTicks((window + 1) * length)).ToString(IdFormat, CultureInfo.InvariantCulture);
+        }
+
+        public static string GetPresentTournamentId()
+        {
+            return GetTournamentId(Current.Value);
+        }
+
+        // With resumable, the saved unfinished tournament while it is open. Otherwise the present tournament, or the
+        // next one once the player has a score in the present one.
+        public static string GetNextAvailableTournamentId(bool resumable)
+        {
+            string saved = ObscuredPrefs.GetString("tournamentseedName", string.Empty);
+            if (resumable && saved.Length > 0 && GetDateTimeOfResults(saved) >= Current.Value)
+            {
+                return saved;
+            }
+            string present = GetPresentTournamentId();
+            if (LocalHighscoreListManager.Instance.getBestScoreForName(
+                LocalHighscoreListManager.CURRENT_LOCAL_USER, GetFamily(present), present) < 0)
+            {
+                return present;
+            }
+            return GetTournamentId(GetDate(present));
+        }
+
+        // The deck seed of a tournament: the same for everyone, never negative (so never the random -99).
+        public static int GetTournamentSeed(string id)
+        {
+            int seed = 17;
+            foreach (char c in id)
+            {
+                seed = unchecked(seed * 31 + c);
+            }
+            return seed & int.MaxValue;
+        }
+
+        public static int GetCurrentTournamentSeed()
+        {
+            return GetTournamentSeed(GetPresentTournamentId());
+        }
+
+        // The end of the tournament's window (UTC); DateTime.MinValue for no id.
+        public static DateTime GetDate(string id)
+        {
+            DateTime.TryParseExact(id, IdFormat, CultureInfo.InvariantCulture,
+                DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out DateTime date);
+            return date;
+        }
+
+        public static DateTime GetDateTimeOfResults(this string id)
+        {
+            return GetDate(id);
+        }
+
+        // The tournament's number: its window's place in the schedule, counting from 1.
+        public static string GetDisplayName(this string id)
+        {
+            return ((GetDate(id) - Epoch).Ticks / TournamentLength.Value.Ticks).ToString();
+        }
+
+        public static string GetFamily(string seed)
+        {
+            return "tournament";
+        }
+
+        public static bool IsTournamentFinished(string seed)
+        {
+            return GetDateTimeOfResults(seed) <= Current.Value;
+        }
+
+        public static bool ShouldDeleteResults(string seed)
+        {
+            return GetDateTimeOfResults(seed) + KeepResults < Current.Value;
+        }
+
+        // "2 hours 5 minutes" (words) or "2h 5m": days, hours, minutes, and seconds when asked for or under a minute;
+        // zero units are left out unless zeros is set and a larger unit is shown.
+        public static string TimeSpanToString(TimeSpan span, bool seconds, bool words, bool zeros)
+        {
+            if (span < TimeSpan.Zero)
+            {
+                span = TimeSpan.Zero;
+            }
+            int[] values = { span.Days, span.Hours, span.Minutes, span.Seconds };
+            string[] units = words ? new[] { " day", " hour", " minute", " second" } : new[] { "d", "h", "m", "s" };
+            int last = seconds || span.TotalMinutes < 1 ? 3 : 2;
+            var parts = new List<string>();
+            for (int i = 0; i <= last; i++)
+            {
+                if (values[i] != 0 || (i == last && parts.Count == 0) || (zeros && parts.Count > 0))
+                {
+                    parts.Add(values[i] + units[i] + (words && values[i] != 1 ? "s" : string.Empty));
+                }
+            }
+            return string.Join(" ", parts);
+        }
+
+        // The colour of a medal by place, as the tournament list's bullets draw it.
+        public static string PlaceToHexColor(this int place)
+        {
+            return place == 1 ? "EFE267" : place == 2 ? "CCE2E2" : "BAA479";
+        }
+
+        // A medal in TMP rich text: sprite 1 of the text's sprite asset is the medal, sprite 0 the medal with a border.
+        private static string Medal(int place, bool border)
+        {
+            return "<sprite=" + (border ? 0 : 1) + " color=#" + place.PlaceToHexColor() + ">";
+        }
+
+        public static string GetMedalsDisplayText(string gold, string silver, string bronze, bool border)
+        {
+            return Medal(1, border) + gold + "   " + Medal(2, border) + silver + "   " + Medal(3, border) + bronze;
+        }
+
+        public static string GetMedalsDisplayText(string format, bool border)
+        {
+            return GetMedalsDisplayText(string.Format(format, TelleRelsManager.gold),
+                string.Format(format, TelleRelsManager.silver), string.Format(format, TelleRelsManager.bronze), border);
+        }
+
+        public static string GetMedalDisplayText(MedalType medal, string format, bool border)
+        {
+            switch (medal)
+            {
+                case MedalType.Gold:
+                    return Medal(1, border) + string.Format(format, TelleRelsManager.gold);
+                case MedalType.Silver:
+                    return Medal(2, border) + string.Format(format, TelleRelsManager.silver);
+                case MedalType.Bronze:
+                    return Medal(3, border) + string.Format(format, TelleRelsManager.bronze);
+                default:
+                    return GetMedalsDisplayText(format, border);
+            }
+        }
+    }
+}

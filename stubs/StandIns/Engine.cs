@@ -178,6 +178,7 @@ namespace StandIns
         internal static Component Attach(GameObject go, Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            FillSerialized(c, 0);
             c.owner = go;
             go.components.Add(c);
             if (c is MonoBehaviour mb)
@@ -543,16 +544,43 @@ namespace StandIns
             return copy;
         }
 
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsDefined(typeof(NonSerializedAttribute)) && !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                        yield return f;
+        }
+
         static void CopyFields(object from, object to, Dictionary<object, object> map, int depth)
         {
-            for (Type t = from.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (FieldInfo f in SerializedFields(from.GetType()))
+                if (CopyValue(f.GetValue(from), map, depth, out object value))
+                    f.SetValue(to, value);
+        }
+
+        // Unity's serializer never leaves a serialized string, array, list or [Serializable] object null.
+        static void FillSerialized(object o, int depth)
+        {
+            foreach (FieldInfo f in SerializedFields(o.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(o) != null || t.IsValueType)
+                    continue;
+                if (t == typeof(string))
+                    f.SetValue(o, "");
+                else if (t.IsArray && t.GetArrayRank() == 1)
+                    f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(o, Activator.CreateInstance(t));
+                else if (!typeof(Object).IsAssignableFrom(t) && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && depth < 7
+                    && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                        continue;
-                    if (CopyValue(f.GetValue(from), map, depth, out object value))
-                        f.SetValue(to, value);
+                    object value = Activator.CreateInstance(t, true);
+                    FillSerialized(value, depth + 1);
+                    f.SetValue(o, value);
                 }
+            }
         }
 
         static bool CopyValue(object value, Dictionary<object, object> map, int depth, out object copy)
@@ -570,6 +598,8 @@ namespace StandIns
                     if (d.Target is Object target && map.TryGetValue(target, out object newTarget))
                         copy = Delegate.CreateDelegate(d.GetType(), newTarget, d.Method);
                     return true;
+                case Array a when a.Rank > 1:
+                    return false;
                 case Array a:
                     var array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++)

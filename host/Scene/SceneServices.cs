@@ -82,6 +82,13 @@ namespace SageHost
             results.gameObject.AddComponent<TextMeshPro>();
             results.gameObject.AddComponent<MedalsDisplay>();
             Text("Tournament Length", MainMenu, 0f, -5.5f).gameObject.AddComponent<TournamentLengthText>();
+
+            // The cloud leaderboard's debug calls, on the options screen, with their status line.
+            var cloud = Object.FindObjectOfType<LeaderboardsManager>();
+            Set(cloud, "StatusField", Add<UnityEngine.UI.Text>("Leaderboard Status", OptionsMenu, 0f, -9.4f));
+            Tap("Test Submit", OptionsMenu, -3.5f, -7.5f, cloud.gameObject, "TestSubmit");
+            Tap("Test Get", OptionsMenu, 0f, -7.5f, cloud.gameObject, "TestGet");
+            Tap("Friends Test", OptionsMenu, 3.5f, -7.5f, cloud.gameObject, "FriendsTest");
         }
 
         // A screen-space panel that starts hidden and fades its canvas; its shade shows only while it is up.

@@ -68,6 +68,19 @@ namespace GooglePlayGames
             });
         }
 
+        // Achievements are kept beside the scores, as "achievement:<id>" boards.
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Engine.Later(() =>
+            {
+                if (authenticated)
+                {
+                    LocalScoreStore.Record("achievement:" + achievementID, StandInSettings.Player, (long)progress);
+                }
+                callback(authenticated);
+            });
+        }
+
         public void LoadScores(string board, LeaderboardStart start, int rowCount, LeaderboardCollection collection,
             LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {

@@ -57,7 +57,7 @@ public class AchievementHandler : MonoBehaviour
         ObscuredPrefs.Save();
         if (PlayGamesPlatform.Instance.IsAuthenticated())
         {
-            Singleton<SiegeManager>.Instance.gamecenterReportAchievement(achievement.appleID);
+            report(achievement);
         }
         Singleton<SiegeManager>.Instance.cloudDataManager.saveAchievements();
         updateNumComplete();
@@ -71,9 +71,16 @@ public class AchievementHandler : MonoBehaviour
         {
             if (achievement.achieved)
             {
-                Singleton<SiegeManager>.Instance.gamecenterReportAchievement(achievement.appleID);
+                report(achievement);
             }
         }
+    }
+
+    // To Google Play and to Game Center.
+    private void report(Achievement achievement)
+    {
+        PlayGamesPlatform.Instance.ReportProgress(achievement.appleID, 100.0, success => { });
+        Singleton<SiegeManager>.Instance.gamecenterReportAchievement(achievement.appleID);
     }
 
     // Writes the count of earned achievements and the list with each one's state.

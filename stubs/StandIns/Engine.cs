@@ -84,12 +84,12 @@ namespace StandIns
                     Call(mb, "Start");
                 }
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (mb.started && Live(mb))
+                if (mb.started && Find(mb.GetType(), "Update", 0) != null && Live(mb))
                     Call(mb, "Update");
             StepCoroutines();
             Guard(() => Updating?.Invoke());
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (mb.started && Live(mb))
+                if (mb.started && Find(mb.GetType(), "LateUpdate", 0) != null && Live(mb))
                     Call(mb, "LateUpdate");
             foreach (var d in doomed.Where(d => d.at <= time + 1e-6).ToList())
             {

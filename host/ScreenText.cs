@@ -59,7 +59,7 @@ namespace SageHost
         public static GameObject Find(string path)
         {
             string[] parts = path.Split('/');
-            var found = Engine.SceneObjects.Where(go => OnScreen(go) && Matches(go.transform, parts, parts.Length - 1)).ToList();
+            var found = Engine.SceneObjects.Where(go => Matches(go.transform, parts, parts.Length - 1) && OnScreen(go)).ToList();
             return found.OrderByDescending(TopCard).ThenByDescending(Tappable).FirstOrDefault();
         }
 

@@ -119,16 +119,21 @@ namespace UnityEngine
     // An orthographic camera: orthographicSize world units from the screen's centre to its top edge.
     public sealed class Camera : Behaviour
     {
+        static readonly List<Camera> cameras = new List<Camera>();
+
         public float orthographicSize = 10f;
+
+        Camera()
+        {
+            cameras.Add(this);
+        }
 
         public static Camera main
         {
             get
             {
-                foreach (GameObject go in Engine.SceneObjects)
-                    if (go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() is Camera c && c.enabled)
-                        return c;
-                return null;
+                cameras.RemoveAll(c => c.destroyed);
+                return cameras.Find(c => c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera" && Engine.InScene(c.gameObject));
             }
         }
 

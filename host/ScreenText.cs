@@ -130,9 +130,10 @@ namespace SageHost
             return "";
         }
 
-        // Trashed cards keep their small suit and number in view.
+        // Trashed cards keep their small suit and number in view; a card that wiggles (a hint) is marked ~.
         static string CardText(CardInfo card, HandManager pile, SiegeManager manager) =>
-            pile == manager.trashPile ? card.name : (card.selected ? "*" : "") + (card.revealed ? card.name : "##");
+            pile == manager.trashPile ? card.name
+                : (card.selected ? "*" : "") + (card.revealed ? card.name : "##") + (card.transform.localScale != Vector3.one ? "~" : "");
 
         public static void Print(TextWriter output)
         {
@@ -155,7 +156,7 @@ namespace SageHost
             SiegeManager manager = Object.FindObjectOfType<SiegeManager>();
             if (manager != null && manager.piles.Any(p => OnScreen(p.gameObject) && p.cards != null && p.cards.Count > 0))
             {
-                output.WriteLine("[Table] bottom to top, ## face down, * selected");
+                output.WriteLine("[Table] bottom to top, ## face down, * selected, ~ wiggling");
                 foreach (HandManager pile in manager.piles.Concat(new[] { manager.bonusCard, manager.trashPile }))
                     output.WriteLine("  " + pile.name + ": " + string.Join(" ", (pile.cards ?? new List<CardInfo>()).Select(c => CardText(c, pile, manager))));
             }

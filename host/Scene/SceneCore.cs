@@ -148,9 +148,9 @@ namespace SageHost
             Button menu = Tap("Menu", SideBar, 0f, 8.5f, sm.gameObject, "menuButtonPressed");
             sm.hackyQuitTransformFix = menu.transform;
             sm.gameMainMenuButtonOverlay = Sprite("Menu Overlay", menu.transform);
-            sm.newGameButton = Tap("New Game", SideBar, 0f, 6.5f, sm.gameObject, "newGame").gameObject;
+            sm.newGameButton = Obj("New Game Button", SideBar, 0f, 6.5f);
             NewGameSprite = Sprite("New Game Box", sm.newGameButton.transform);
-            NewGameText = sm.newGameButton.AddComponent<TextMeshPro>();
+            NewGameText = Tap("New Game", NewGameSprite.transform, 0f, 0f, sm.gameObject, "newGame").gameObject.AddComponent<TextMeshPro>();
             NewGameText.text = "New Game";
             Tap("Hint", SideBar, 0f, 4.5f, sm.gameObject, "showHint");
         }
@@ -235,8 +235,8 @@ namespace SageHost
 
         static TutorialStep Tutorial(string name, string text, GameObject target = null, string method = "doComplete")
         {
-            var step = Add<TutorialStep>(name, CameraObject.transform, 0f, 0f);
-            step.panel = Obj(name + " Panel", step.transform, 0f, 0f, 2f);
+            var step = Add<TutorialStep>(name, Table, 0f, 0f);
+            step.panel = Obj(name + " Panel", step.transform, 0f, 0f, -8f);
             Text("Tip", step.panel.transform, 0f, 1f, text);
             Tap(target == null ? "Got It" : "Next", step.panel.transform, 0f, -2f, target ?? step.gameObject, method);
             step.panel.SetActive(false);
@@ -245,7 +245,7 @@ namespace SageHost
 
         static void BuildTutorials(SiegeManager sm)
         {
-            sm.tutorialCards = Tutorial("Tutorial Cards", "Tap cards from at least two rows to make a poker hand, then Cash In to score it.");
+            sm.tutorialCards = Tutorial("Tutorial Cards", "Tap cards from at least two rows to make a poker hand, then Cash In to score it. Hand List shows the hands.");
             sm.tutorialTryIt = Tutorial("Tutorial Try It", "Now try it: make a hand from the top cards.");
             sm.tutorialBonus = Tutorial("Tutorial Bonus", "Hands with a card of the bonus suit score double.");
             sm.tutorialTrash = Tutorial("Tutorial Trash", "Select one card and tap Trash to discard it. You get a trash back for every hand you cash in (two at most).");
@@ -269,7 +269,8 @@ namespace SageHost
         {
             var handler = sm.achievements = Add<AchievementHandler>("Achievements List", CameraObject.transform);
             handler.achievements = System.Array.ConvertAll(AchievementIds, id => new Achievement { appleID = id, title = id });
-            handler.list = Obj("Achievements Panel", handler.transform, 0f, 0f, 3f);
+            handler.list = Obj("Achievements Panel", handler.transform, 0f, 0f, 1f);
+            Shade(handler.list.transform, 0.5f);
             handler.listText = Text("Achievements", handler.list.transform, 0f, 2f);
             Tap("Close", handler.list.transform, 0f, -8.5f, handler.gameObject, "hide");
             handler.list.SetActive(false);

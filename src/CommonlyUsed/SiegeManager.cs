@@ -3022,7 +3022,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 				}
 			}
 
-			if (getStreakBonusMult () > 0 && scoringHand.cards.Count >= 4) {
+			if (modeName == "tournament" && getStreakBonusMult () > 0 && scoringHand.cards.Count >= 4) {
 				haul = haul * (getStreakBonusMult ());
 			}
 

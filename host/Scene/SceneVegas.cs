@@ -11,7 +11,7 @@ namespace SageHost
         {
             SiegeManager sm = Manager;
             var vmc = Add<VegasModeController>("Vegas Mode Controller");
-            sm.vegasManager = sm.VegasManager = vmc;
+            sm.vegasManager = vmc;
             vmc.manager = sm;
             vmc.sidebar = SideBar.gameObject;
 

@@ -616,6 +616,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 	void saveTelleRelState()
 	{
 		ObscuredPrefs.SetString("tournamentseedName", telleRelId);
+		ObscuredPrefs.SetInt("tournamentseed", TournamentUtils.GetTournamentSeed(telleRelId));
 		ObscuredPrefs.SetInt("tournamentstreakBonus", streakBonus);
 	}
 

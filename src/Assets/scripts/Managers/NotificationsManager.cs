@@ -211,7 +211,7 @@ namespace Library.Scripts.Managers
           var seed = name.Split(' ')[0];
 
           // Only get ones that are finished.
-          if(h.Count >= 4 && h.ContainsKey(TournamentUtils.GetFamily(seed) + " " + seed) && (!alreadyCheckedTournaments.Contains(seed) || true))
+          if(h.ContainsKey(seed) && !alreadyCheckedTournaments.Contains(seed))
           {
             if(TournamentUtils.IsTournamentFinished(seed))
             {

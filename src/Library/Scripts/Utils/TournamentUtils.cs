@@ -78,9 +78,10 @@ namespace Library.Scripts.Utils
             return seed & int.MaxValue;
         }
 
+        // The seed of the deal the game offers now: the saved unfinished tournament while it is open.
         public static int GetCurrentTournamentSeed()
         {
-            return GetTournamentSeed(GetPresentTournamentId());
+            return GetTournamentSeed(GetNextAvailableTournamentId(true));
         }
 
         // The end of the tournament's window (UTC); DateTime.MinValue for no id.

@@ -127,8 +127,9 @@ namespace Library.Scripts.UI.Displays
             detailsText.text = currPopup.text;
             buttonOne.gameObject.SetActive(!string.IsNullOrEmpty(currPopup.responseOneText));
             buttonOne.GetComponentInChildren<TMP_Text>().text = currPopup.responseOneText;
-            buttonTwo.gameObject.SetActive(!string.IsNullOrEmpty(currPopup.responseTwoText));
+            buttonTwo.gameObject.SetActive(true);
             buttonTwo.GetComponentInChildren<TMP_Text>().text = currPopup.responseTwoText;
+            buttonTwo.gameObject.SetActive(!string.IsNullOrEmpty(currPopup.responseTwoText));
             okAction = currPopup.okAction;
             responseAction = currPopup.responseAction;
             visible = true;

@@ -206,7 +206,7 @@ public class iCloudHandler : MonoBehaviour
 			{
 				manager.completeTutorialVegas();
 			}
-			else if(data.totalGames > 1)
+			if(data.totalGames > 1)
 			{
 				manager.completeTutorialVegas2();
 			}

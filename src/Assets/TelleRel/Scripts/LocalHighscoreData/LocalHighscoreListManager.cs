@@ -156,7 +156,8 @@ namespace TelleRel.Scripts.LocalHighscoreData
             }
         }
 
-        // leaderboardId is "TELLEREL_<seed>_<family>". cb is called once: with the cloud's answer, or a failure after 30 s.
+        // leaderboardId is "TELLEREL_<seed>_<family>". The cloud's records are kept in the local list (the panels read a
+        // finished tournament's results there); cb is called once: with the cloud's answer, or a failure after 30 s.
         public System.Collections.IEnumerator GetLeaderboardCoroutine(string leaderboardId, System.Action<LeaderboardResults> cb)
         {
             var parts = leaderboardId.Split(new[] { '_' }, 3);
@@ -164,6 +165,14 @@ namespace TelleRel.Scripts.LocalHighscoreData
             cloudLeaderboardsManager.GetLeaderboard(parts[1], parts[2], 1, 100, SCORE_PLATFORM_FOR_SYNC, null, r => results = r);
             var timeout = Time.time + 30f;
             yield return new WaitUntil(() => results != null || Time.time > timeout);
+            if (results != null && results.Success)
+            {
+                foreach (LeaderboardRecord record in results.Records)
+                {
+                    string name = record.UserId == serviceAlias ? CURRENT_LOCAL_USER : Friends_List.getDisplayName(record.UserId);
+                    submitScore(record.Score, name, parts[2], parts[1], record.Provider);
+                }
+            }
             cb(results ?? new LeaderboardResults(false, "No answer from the leaderboards", null));
         }
 

@@ -317,13 +317,13 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 			foreach (string s in result) {
 				string[] ss = s.Split (new [] { ':' });
 
-				if (ss[0] == "leaderboard_id"){
+				if (ss[0] == "LeaderboardId"){
 					scorObj.leaderboard_id = ss[1];
-				}else if (ss[0] == "leaderboard_family"){
+				}else if (ss[0] == "LeaderboardFamily"){
 					scorObj.leaderboard_family = ss[1];
-				}else if (ss[0] == "user_id"){
+				}else if (ss[0] == "UserId"){
 					scorObj.user_id = ss[1];
-				}else if (ss[0] == "score"){
+				}else if (ss[0] == "Score"){
 					scorObj.score = System.Convert.ToInt32 (ss[1]);
 				}
 			}
@@ -581,6 +581,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 					if (get_result.Exception != null)
 					{
 						_lbGetLeaderboardCallback(new LeaderboardResults(false, "Failed to retrieve leaderboard details due to a data error.", null));
+						ResetGetLeaderboard();
 						return;
 					}
 
@@ -599,6 +600,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 					{
 						Debug.LogException(ex);
 						_lbGetLeaderboardCallback(new LeaderboardResults(false, ex.Message, null));
+						ResetGetLeaderboard();
 						return;
 					}
 				}

@@ -1,0 +1,222 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
+using GooglePlayGames;
+using Library.Scripts.Managers;
+using Library.Scripts.Utils;
+using TelleRel.Scripts.LocalHighscoreData;
+using TelleRel.Scripts.LocalHighscoreData.iOS;
+using UnityEngine;
+using Xunit;
+
+namespace SageSolitaire.Tests
+{
+    // The settings host the game downloads from (ServerSettingsManager's WWW), on 127.0.0.1: every request of the test
+    // run reaches it through http_proxy, set before the first one (the HTTP client reads it once). It serves Text, or
+    // answers 404 while Text is null, as an unreachable host fails.
+    static class SettingsHost
+    {
+        public static volatile string Text;
+
+        [ModuleInitializer]
+        internal static void Start()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    using TcpClient client = listener.AcceptTcpClient();
+                    using NetworkStream stream = client.GetStream();
+                    var reader = new StreamReader(stream);
+                    while (!string.IsNullOrEmpty(reader.ReadLine()))
+                    {
+                    }
+                    string text = Text;
+                    byte[] body = Encoding.UTF8.GetBytes(text ?? "");
+                    stream.Write(Encoding.ASCII.GetBytes((text == null ? "HTTP/1.1 404 Not Found" : "HTTP/1.1 200 OK")
+                        + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
+                    stream.Write(body);
+                }
+            }) { IsBackground = true }.Start();
+        }
+    }
+
+    // Consent and analytics, the cloud leaderboard, Google Play, iCloud, ads and server settings (J03, J25, J28, J29,
+    // J33, J34, J35).
+    public class ServicesTests : IDisposable
+    {
+        static readonly TextWriter stderr = Console.Error;
+
+        public void Dispose() => Clean();
+
+        // Undoes what a test set for the whole run: served settings, shared stores, the log.
+        internal static void Clean()
+        {
+            SettingsHost.Text = null;
+            Environment.SetEnvironmentVariable("SAGE_CLOUD", null);
+            Environment.SetEnvironmentVariable("SAGE_LEADERBOARD_SERVER", null);
+            Console.SetError(stderr);
+        }
+
+        [Fact]
+        public void ConsentDecidesTheAnalyticsSessionAndThePrivacyButtonShows()
+        {
+            var log = new StringWriter();
+            Console.SetError(log);
+            Game g = TournamentTests.Installed();
+            Assert.DoesNotContain("Flurry: session started", log.ToString());
+            Assert.Contains("NoodleNews: session started (google, limit tracking True)", log.ToString());
+
+            PlayerPrefs.SetInt("NoodleGdprTrackingAllowed", 1);
+            g.Quit();
+            g = new Game(g.Prefs);
+            string screen = g.Run("wait 1", "tap Options", "wait 1", "tap Privacy", "tap More Games", "show");
+            Assert.Contains("Flurry: session started", log.ToString());
+            Assert.Contains("limit tracking False", log.ToString());
+            Assert.Contains("NoodleNews: more games", log.ToString());
+            Assert.Contains(" Privacy,", screen);
+        }
+
+        // The server is down: the score is kept unposted and the highscores say so; back up, the next read answers and
+        // the next sign-in sends the score.
+        [Fact]
+        public void ScoreKeptWhileTheServerIsDownIsSentAtTheNextSignIn()
+        {
+            Game g = TournamentTests.Installed();
+            g.Quit();
+            File.WriteAllText(Path.Combine(g.Prefs, "file"), "");
+            Environment.SetEnvironmentVariable("SAGE_LEADERBOARD_SERVER", Path.Combine(g.Prefs, "file", "server.json"));
+            g = new Game(g.Prefs);
+            g.Run("wait 1");
+            string id = TournamentUtils.GetPresentTournamentId();
+            LocalHighscoreList Scores() => LocalHighscoreListManager.Instance.getScores("tournament", id);
+            Assert.False(LocalHighscoreListManager.Instance.cloudLeaderboardsManager.loggedIn());
+            LocalHighscoreListManager.Instance.submitScore(420, "!", "tournament", id);
+            Assert.False(Scores().scores[0].posted);
+            Assert.Contains("Error: Error / Failed to retrieve", g.Run("tap Insta Results", "wait 1", "tap Tournament(Clone)", "wait 1", "show"));
+
+            Environment.SetEnvironmentVariable("SAGE_LEADERBOARD_SERVER", null);
+            Assert.Contains("Error: No Scores", g.Run("tap Back", "tap Tournament(Clone)", "wait 1", "show"));
+            g.Quit();
+
+            g = new Game(g.Prefs);
+            g.Run("wait 1");
+            Assert.True(Scores().scores[0].posted);
+            string screen = g.Run("tap Insta Results", "wait 1", "tap Tournament(Clone)", "wait 1", "show");
+            Assert.Contains("Player: Tester\n  Points: 420", screen);
+        }
+
+        [Fact]
+        public void FailedSignInIsRememberedAndTheOptionsButtonSignsInAndOut()
+        {
+            Game g = TournamentTests.Installed();
+            g.Quit();
+            g = new Game(g.Prefs);
+            PlayGamesPlatform.SignInFails = true;
+            g.Run("wait 1");
+            Assert.Equal(1, PlayerPrefs.GetInt("noGooglePlay", 0));
+            Assert.False(GamecenterHandler.Instance.loggedIntoGameCenter);
+            g.Quit();
+
+            g = new Game(g.Prefs);
+            string screen = g.Run("wait 1", "tap Options", "wait 1", "show");
+            Assert.Contains("GooglePlayOptionText: SIGN IN", screen);
+            Assert.DoesNotContain("Single Score", screen);
+            screen = g.Run("tap Google Play", "wait 0.5", "show");
+            Assert.Contains("GooglePlayOptionText: SIGN OUT", screen);
+            Assert.Contains("Single Score", screen);
+            Assert.True(GamecenterHandler.Instance.loggedIntoGameCenter);
+            screen = g.Run("tap Google Play", "wait 0.5", "show");
+            Assert.Contains("GooglePlayOptionText: SIGN IN", screen);
+            Assert.DoesNotContain("Single Score", screen);
+            Assert.False(GamecenterHandler.Instance.loggedIntoGameCenter);
+
+            // Signed out outside the game (in the Play Games app): the game notices on its next frame.
+            g.Run("tap Google Play", "wait 0.5");
+            PlayGamesPlatform.Instance.SignOut();
+            screen = g.Run("wait 0.1", "show");
+            Assert.Contains("GooglePlayOptionText: SIGN IN", screen);
+            Assert.False(GamecenterHandler.Instance.loggedIntoGameCenter);
+            Assert.Equal(1, PlayerPrefs.GetInt("noGooglePlay", 0));
+        }
+
+        [Fact]
+        public void FinishedGameIsOnItsGooglePlayLeaderboard()
+        {
+            Game g = TournamentTests.Installed();
+            g.Run("tap Single", "wait 1", "tap New Game", "wait 3");
+            TournamentTests.PlayOut(g);
+            int score = g.Manager.score;
+            string screen = g.Run("tap Menu", "wait 1", "tap Options", "wait 1", "tap Single Score", "show");
+            Assert.Contains("1. Tester  " + score, screen);
+        }
+
+        [Fact]
+        public void TwoInstallsShareTheirRecordsThroughOneCloudFile()
+        {
+            Environment.SetEnvironmentVariable("SAGE_CLOUD", Path.Combine(Directory.CreateTempSubdirectory().FullName, "cloud.json"));
+            Game a = TournamentTests.Installed();
+            a.Run("tap Single", "wait 1", "tap New Game", "wait 3");
+            TournamentTests.PlayOut(a);
+            int best = ObscuredPrefs.GetInt("highscore_single", 0);
+            Assert.True(best > 0);
+            ObscuredPrefs.SetInt("totalGamesFinished_vegas", 2);
+            TelleRelsManager.silver = 2;
+            a.Run("pause", "resume");
+            a.Quit();
+
+            Game b = TournamentTests.Installed();
+            string screen = b.Run("pause", "resume", "wait 1", "tap Single Stats", "wait 1", "show");
+            Assert.Equal(best, ObscuredPrefs.GetInt("highscore_single", 0));
+            Assert.Contains("Best Score: " + best, screen);
+            Assert.Contains("Insta Results: x0   x2   x0", screen);
+            Assert.Equal(1, PlayerPrefs.GetInt("doneTutorialVegasOverview2", 0));
+        }
+
+        // Replays with a low score spend the two rechargeable coins; the next one shows an interstitial, which refills them.
+        [Fact]
+        public void TwoFreeReplaysThenAnAdBeforeTheNextDeal()
+        {
+            Game g = TournamentTests.Installed();
+            g.Run("tap Single", "wait 3", "tap New Game", "wait 5", "tap New Game", "wait 5");
+            Assert.Equal(0, ObscuredPrefs.GetInt("rechargeableCoins", 2));
+            int coins = ObscuredPrefs.GetInt("coins", 3);
+            g.Run("tap New Game", "wait 5");
+            Assert.Equal(2, ObscuredPrefs.GetInt("rechargeableCoins", 2));
+            Assert.Equal(coins, ObscuredPrefs.GetInt("coins", 3));
+            Assert.Equal(51, g.Manager.piles.Sum(p => p.cards.Count));
+            Assert.False(g.Manager.gameStarted);
+        }
+
+        [Fact]
+        public void SettingsAreDownloadedCachedAndKeptWhileTheHostIsDown()
+        {
+            Game g = TournamentTests.Installed();
+            Assert.Contains("Insta: First play requires internet.", g.Run("tap Insta", "wait 1", "show"));
+            Assert.False(g.Manager.cameraOnGame);
+
+            SettingsHost.Text = "tournamentLengthSeconds=7200\nautoShowCurrentResultsInInsta=0\n";
+            string screen = g.Run("pause", "resume", "wait 1", "show");
+            Assert.Contains("Tournaments currently running every 2 hours", screen);
+            Assert.Contains("Insta: Current Deal", screen);
+            Assert.False(ServerSettingsManager.Instance.getBool("autoShowCurrentResultsInInsta", true));
+            g.Quit();
+
+            SettingsHost.Text = null;
+            g = new Game(g.Prefs);
+            screen = g.Run("wait 1", "show");
+            Assert.False(ServerSettingsManager.Instance.areSettingsReceived);
+            Assert.Contains("Tournaments currently running every 2 hours", screen);
+            Assert.Contains("Insta: Current Deal", screen);
+        }
+    }
+}

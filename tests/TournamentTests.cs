@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+using System.Threading;
+using GooglePlayGames;
+using Library.Scripts.Managers;
+using Library.Scripts.Utils;
+using TelleRel.Scripts.LocalHighscoreData;
+using Xunit;
+
+namespace SageSolitaire.Tests
+{
+    // Insta tournaments: play, the tournaments and highscore panels, finished tournaments and medals (J21-J24).
+    public class TournamentTests : IDisposable
+    {
+        internal const string Daily = "autoShowCurrentResultsInInsta=1\ntournamentLengthSeconds=86400\n";
+
+        public void Dispose() => ServicesTests.Clean();
+
+        // An install whose first session (the intro deal) is over: it opens on the main menu, signed in to Google.
+        internal static Game Installed()
+        {
+            Game g = Game.AfterIntro();
+            g.Run("wait 3");
+            return g;
+        }
+
+        // Plays the deal out as a player would: the best hand on the table, else a trash, until the game is over.
+        internal static void PlayOut(Game g)
+        {
+            for (int turn = 0; turn < 100 && !g.Manager.gameOverManager.gameover; turn++)
+            {
+                g.Run("wait 1.5");
+                CardInfo[] tops = g.Manager.piles.Select(p => p.cards.Count > 0 ? p.cards[^1] : null).ToArray();
+                var finder = new BestHandFinder();
+                finder.checkHands(tops, g.Manager.scoringHand.cribbageMode);
+                var hand = finder.bestHand.curHandQuality > HandManager.HandQuality.Nothing
+                    ? finder.bestHand.cards.ToList() : tops.Where(c => c != null).Take(1).ToList();
+                foreach (CardInfo card in hand)
+                    g.Run("tap " + card.gameObject.name);
+                g.Run("tap Cash In");
+            }
+            g.Run("wait 3");
+        }
+
+        static LocalHighscoreList Scores(string id) => LocalHighscoreListManager.Instance.getScores("tournament", id);
+
+        [Fact]
+        public void InstaDealIsPlayedScoredInTheCloudAndShownOnTheHighscores()
+        {
+            SettingsHost.Text = Daily;
+            Game g = Installed();
+            g.Run("tap Insta", "wait 3", "tap Got It");
+            string id = g.Manager.telleRelId;
+            Assert.Equal(TournamentUtils.GetPresentTournamentId(), id);
+            PlayOut(g);
+            int score = g.Manager.score;
+            Assert.True(score > 0);
+            Assert.True(Scores(id).scores.Single().posted);
+
+            string screen = g.Run("tap Try Again", "wait 3", "show");
+            Assert.Contains("Title: Insta #" + id.GetDisplayName(), screen);
+            Assert.Contains("Rank: #1", screen);
+            Assert.Contains("Player: Tester", screen);
+            Assert.Contains("Points: " + score, screen);
+            Assert.Contains("Result: " + score + " pts", screen);
+            Assert.Contains("Insta: Next Deal", screen);
+
+            // The next deal, left unfinished, is kept to resume.
+            screen = g.Run("tap Back", "tap Insta", "wait 3", "tap Menu", "wait 1", "tap Main Menu", "wait 2", "show");
+            Assert.Matches("Insta: Next Deal: #" + (int.Parse(id.GetDisplayName()) + 1) + " .* Resume", screen);
+        }
+
+        [Fact]
+        public void InstaAsksForGooglePlayAndSignsInOnOk()
+        {
+            SettingsHost.Text = Daily;
+            Game g = Installed();
+            g.Run("tap Options", "wait 1", "tap Google Play", "tap Back", "wait 1");
+            Assert.Contains("Title: Google Play Required", g.Run("tap Insta", "wait 1", "show"));
+            g.Run("tap Nevermind", "wait 1");
+            Assert.False(PlayGamesPlatform.Instance.IsAuthenticated());
+            Assert.Contains("Title: Insta Tournaments", g.Run("show"));
+
+            g.Run("tap Insta", "wait 1", "tap Ok", "wait 1");
+            Assert.True(PlayGamesPlatform.Instance.IsAuthenticated());
+            Assert.Equal("Tester", LocalHighscoreListManager.serviceAlias);
+            g.Run("tap Insta", "wait 3");
+            Assert.Equal("INSTA", g.Manager.txt_mode.text);
+        }
+
+        // A tournament left unfinished shows as incomplete once its window is over (windows of 8 s here, the play starts
+        // as one opens).
+        [Fact]
+        public void UnfinishedTournamentTurnsIncompleteWhenItsWindowEnds()
+        {
+            SettingsHost.Text = "tournamentLengthSeconds=8\n";
+            Game g = Installed();
+            Thread.Sleep(TournamentUtils.GetDate(TournamentUtils.GetPresentTournamentId()) - DateTime.UtcNow);
+            g.Run("tap Insta", "wait 3", "tap Got It");
+            string id = g.Manager.telleRelId;
+            g.Run("tap Menu", "wait 1", "tap Main Menu", "wait 2");
+            Assert.Null(Scores(id));
+
+            Thread.Sleep(TournamentUtils.GetDate(id) - DateTime.UtcNow + TimeSpan.FromSeconds(0.5));
+            string screen = g.Run("wait 0.1", "show");
+            Assert.Equal(-1, Scores(id).getBestScoreForName("!"));
+            Assert.Contains("Result: Incomplete", screen);
+            Assert.Contains("Results In: Tournament not finished", screen);
+            Assert.Contains("Insta: Current Deal", screen);
+        }
+
+        // Finished tournaments are caught up once at start, after the update notice: ranks, medals with 4 players.
+        [Fact]
+        public void FinishedTournamentsAreCaughtUpOnceWithTheirMedals()
+        {
+            SettingsHost.Text = Daily;
+            Game g = Installed();
+            var cloud = LocalHighscoreListManager.Instance.cloudLeaderboardsManager;
+            string Past(int days) => TournamentUtils.GetDate(TournamentUtils.GetPresentTournamentId()).AddDays(-days).ToString("yyyyMMddHHmmss");
+            cloud.SubmitScore(Past(2), "tournament", "Ann", "Ann", "android", 900);
+            cloud.SubmitScore(Past(2), "tournament", "Bob", "Bob", "android", 500);
+            cloud.SubmitScore(Past(2), "tournament", "Cy", "Cy", "android", 300);
+            cloud.SubmitScore(Past(3), "tournament", "Ann", "Ann", "android", 100);
+            foreach (int days in new[] { 2, 3, 9 })
+                LocalHighscoreListManager.Instance.submitScore(800 - days, "!", "tournament", Past(days));
+            EventPrefs.SetString(NotificationsManager.LastUpdateInfoVersion, "0.9");
+            g.Run("wait 1");
+            g.Quit();
+
+            g = new Game(g.Prefs);
+            Assert.Contains("Ok: Leave a review", g.Run("wait 1", "show"));
+            string screen = g.Run("tap Nevermind", "wait 2", "show");
+            Assert.Contains("Title: Catching up:", screen);
+            Assert.Contains("#" + Past(2).GetDisplayName() + " - You ranked #2", screen);
+            Assert.Contains("#" + Past(3).GetDisplayName() + " - You ranked #1", screen);
+            Assert.Equal((0, 1, 0), (TelleRelsManager.gold, TelleRelsManager.silver, TelleRelsManager.bronze));
+
+            screen = g.Run("tap Ok", "wait 1", "tap Insta Results", "wait 1", "show");
+            Assert.Contains("Insta Results: x0   x1   x0", screen);
+            Assert.Contains("Results In: Tap Here For Results", screen);
+            Assert.DoesNotContain("#" + Past(9).GetDisplayName(), screen);
+            Assert.Contains("Results In: Not Enough Players", screen);
+            screen = g.Run("tap Tournament(Clone)", "wait 1", "show");
+            Assert.Contains("Title: Insta #" + Past(2).GetDisplayName(), screen);
+            Assert.Contains("Player: Ann\n  Points: 900\n  Rank: #2\n  Player: Tester\n  Points: 798\n  Rank: #3", screen);
+            g.Quit();
+
+            g = new Game(g.Prefs);
+            Assert.DoesNotContain("Catching up:", g.Run("wait 3", "show"));
+            Assert.Equal(1, TelleRelsManager.silver);
+        }
+    }
+}

@@ -63,6 +63,9 @@ namespace SageHost
             sound.minLevel = -30f;
             sound.maxLevel = 0f;
             sm.audioSliderCardback = Sprite("Sound Level", sound.transform, 0f, 0f, "cardBack0");
+            // The slider's ends, as uGUI buttons that pass a fixed level (a drag is no host command).
+            UiButton("Sound Off", sound.transform, () => sound.setSFXLevel(0f)).transform.localPosition = new Vector3(-3f, 0f);
+            UiButton("Sound On", sound.transform, () => sound.setSFXLevel(1f)).transform.localPosition = new Vector3(3f, 0f);
 
             Button google = Tap("Google Play", o, -2f, 1f, m, "toggleGooglePlaySignIn");
             Sprite("Google Play Icon", google.transform, -1f, 0f).gameObject.AddComponent<AndroidSpriteSwap>().name = "googlePlayIcon";

@@ -29,7 +29,7 @@ public class BGPatternBuilder : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		curPattern = (int)ObscuredPrefs.GetInt("bgPattern", 1);
+		curPattern = nightMode ? (int)ObscuredPrefs.GetInt("bgPatternNight", 2) : (int)ObscuredPrefs.GetInt("bgPattern", 1);
 		setPattern (curPattern);
 	}
 

@@ -144,6 +144,7 @@ public class SeededDeckSetManager : MonoBehaviour {
 			gotoPage( Mathf.FloorToInt( curLevel / 20 ) );
 			return false;
 		}else{
+			gotoPage( Mathf.FloorToInt( curLevel / 20 ) );
 			// next level
 			curLevel += 1;
 			manager.seed = modeName == "double" ? curLevel + 10000 : curLevel;

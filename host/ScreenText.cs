@@ -133,7 +133,7 @@ namespace SageHost
         // Trashed cards keep their small suit and number in view; a card that wiggles (a hint) is marked ~.
         static string CardText(CardInfo card, HandManager pile, SiegeManager manager) =>
             pile == manager.trashPile ? card.name
-                : (card.selected ? "*" : "") + (card.revealed ? card.name : "##") + (card.transform.localScale != Vector3.one ? "~" : "");
+                : (card.selected ? "*" : "") + (card.revealed ? card.name : "##") + (pile != manager.bonusCard && card.transform.localScale != Vector3.one ? "~" : "");
 
         public static void Print(TextWriter output)
         {

@@ -95,15 +95,20 @@ namespace SageSolitaire.Tests
             Assert.Contains("Double Deck - Seeded (961-980)", g.Run("tap Double Seeded", "wait 1", "show"));
         }
 
+        // After a Single game with a new highscore.
         [Fact]
         public void ClearingASeededDeckTicksItDealsTheNextAndEndsThePage()
         {
             Game g = Game.AfterIntro();
+            Game.SaveGame("single", "K_Clubs", "J_Clubs@8", ditches: 1);
+            g.Run("tap Single", "wait 2", "tap [J_Clubs]", "tap Cash In", "wait 8", "tap Menu", "wait 1");
             g.Run("tap Single Seeded", "wait 1", "tap Deck 19", "wait 5");
             Assert.Equal(18, g.Manager.seed);
             ClearTable(g);
             string over = g.Run("wait 5", "show");
             Assert.Contains("Result: Table Clear!", over);
+            Assert.Equal("Final Score: " + g.Manager.score, Game.Line(over, "Final"));
+            Assert.Null(Game.Line(over, "Final Note"));
             Assert.Contains("Try Again: Next Deck", over);
 
             Assert.Contains("Mode: S SEED  / #20", g.Run("tap Try Again", "wait 5", "show"));
@@ -119,6 +124,10 @@ namespace SageSolitaire.Tests
             Assert.Contains("Completed: 2/1000", menu);
             Assert.Contains("Deck 20 Cleared", menu);
             Assert.Contains("Single Deck - Seeded (1-20)", menu);
+
+            // Deck 20, left, resumed and cleared, opens on a new deal.
+            Assert.Contains("Mode: S SEED  / #20", g.Run("tap Deck 20", "wait 5", "show"));
+            Assert.Equal(51, g.Manager.piles.Sum(p => p.cards.Count));
         }
 
         [Fact]

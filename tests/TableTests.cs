@@ -129,17 +129,16 @@ namespace SageSolitaire.Tests
             g.Run("tap [7_Hearts]", "tap [7_Spades]", "tap Cash In", "wait 2.5", "tap Hint", "wait 0.5");
             Assert.True(Wiggling(g.Manager.trashReusable));
 
-            // Held down, the trash spreads its cards within one of the selected 5: the 4 and the 6.
-            float[] Gaps()
+            // Held down, the trash spreads its cards within one of the selected 3: the 4, not the 6 of the 5 trashed before.
+            bool[] Spread()
             {
                 var cards = g.Manager.trashPile.cards;
-                return cards.Skip(1).Select((c, i) => c.targetPos.y - cards[i].targetPos.y).ToArray();
+                return cards.Skip(1).Select((c, i) => c.targetPos.y - cards[i].targetPos.y > 1f).ToArray();
             }
-            g.Run("tap [5_Spades]", "press Trash Peek", "wait 0.1");
-            float[] open = Gaps();
-            Assert.True(open[0] > 1f && open[1] < 1f && open[2] > 1f && open[3] < 1f);
+            g.Run("tap [5_Spades]", "tap Cash In", "wait 1", "tap [3_Hearts]", "press Trash Peek", "wait 0.1");
+            Assert.Equal(new[] { true, false, false, false, false, false }, Spread());
             g.Run("release Trash Peek", "wait 0.1");
-            Assert.All(Gaps(), gap => Assert.True(gap < 1f));
+            Assert.DoesNotContain(true, Spread());
         }
 
         [Fact]

@@ -121,7 +121,7 @@ namespace SageSolitaire.Tests
             cloud.SubmitScore(Past(2), "tournament", "Bob", "Bob", "android", 500);
             cloud.SubmitScore(Past(2), "tournament", "Cy", "Cy", "android", 300);
             cloud.SubmitScore(Past(3), "tournament", "Ann", "Ann", "android", 100);
-            foreach (int days in new[] { 2, 3, 9 })
+            foreach (int days in new[] { 2, 3, 4, 5, 9 })
                 LocalHighscoreListManager.Instance.submitScore(800 - days, "!", "tournament", Past(days));
             EventPrefs.SetString(NotificationsManager.LastUpdateInfoVersion, "0.9");
             g.Run("wait 1");

@@ -908,7 +908,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 	int loadSeededState(string modeName)
 	{
 		int seedExists = ObscuredPrefs.GetInt ("savestateseed_" + modeName, -1);
-		if (seedExists == seed) {
+		if (seedExists == seed && ObscuredPrefs.GetInt ("savestate_" + modeName, 0) == 1) {
 			if(modeName == singleSeededModeName) txt_mode.text = "S SEED \n#" + (seed+1) ;
 			else if(modeName == doubleSeededModeName) txt_mode.text = "D SEED \n#" + (seed-10000+1) ;
 			return 1;
@@ -2361,6 +2361,9 @@ public class SiegeManager : Singleton<SiegeManager> {
 				else {
 					tryAgainButton.text = "Try Again";
 				}
+				GO_scoreText.gameObject.GetComponent<TimedObject>().doAuxFunction = false;
+				GO_scoreText.gameObject.GetComponent<TimedObject>().showAuxObject = false;
+				GO_scoreText.text = "Final Score: " + score;
 			}
 			else {
 				GO_scoreText.gameObject.GetComponent<TimedObject>().doAuxFunction = false;
@@ -3225,6 +3228,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 			}
 
 			numTurns++;
+			trashPile.revealCards.Clear ();
             scoringHand.cards[0].discard();
 			numTrashes++;
 			ditchesRemaining -= 1;

@@ -211,7 +211,7 @@ namespace Library.Scripts.Managers
           var seed = name.Split(' ')[0];
 
           // Only get ones that are finished.
-          if(h.ContainsKey(seed) && !alreadyCheckedTournaments.Contains(seed))
+          if(h.Count >= 4 && h.ContainsKey(seed) && !alreadyCheckedTournaments.Contains(seed))
           {
             if(TournamentUtils.IsTournamentFinished(seed))
             {

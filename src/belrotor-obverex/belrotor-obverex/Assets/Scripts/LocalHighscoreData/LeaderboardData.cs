@@ -708,6 +708,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 					{
 						if (result.Exception != null)
 						{
+							ResetGetLeaderboard();
 							throw new LeaderboardsManagerException("Read leaderboards query failed due to a data error.", result.Exception);
 						}
 
@@ -847,6 +848,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 						{
 							if (result.Exception != null)
 							{
+								ResetGetLeaderboard();
 								throw new LeaderboardsManagerException("Query failed due to a data error.", result.Exception);
 							}
 

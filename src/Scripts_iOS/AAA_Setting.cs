@@ -6,12 +6,12 @@ using UnityEngine;
 [Serializable]
 public class AAA_Setting
 {
-    public bool addValues;
-    public Vector3 position;
-    public Vector3 scale;
-    public RectTransform rectTransform;
-    public float rtWidth;
-    public float rtHeight;
-    public TextMeshPro tmpPro;
-    public float fontSize;
+	public bool addValues;
+	public Vector3 position;
+	public Vector3 scale;
+	public RectTransform rectTransform;
+	public float rtWidth;
+	public float rtHeight;
+	public TextMeshPro tmpPro;
+	public float fontSize;
 }

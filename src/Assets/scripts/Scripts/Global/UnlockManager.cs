@@ -5,7 +5,7 @@ using UnityEngine;
 // NotificationsManager.DisplayUnlockableNotice, and the paid unlock (ObscuredPrefs "gameStarted") has no writer.
 public class UnlockManager : MonoBehaviour
 {
-    public void init()
-    {
-    }
+	public void init()
+	{
+	}
 }

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// The 52-card deck the piles are dealt from.
 public class CardDeck : MonoBehaviour
 {
     private List<CardDef> allCards;
     private List<CardDef> cards;
 
-    // Builds the 52 cards in a fixed order; the deck is empty until Reset.
     public void Initialize()
     {
         allCards = new List<CardDef>();
@@ -21,13 +19,11 @@ public class CardDeck : MonoBehaviour
         cards = new List<CardDef>();
     }
 
-    // Puts all 52 cards back, in the fixed order.
     public void Reset()
     {
         cards = new List<CardDef>(allCards);
     }
 
-    // Seed -99 shuffles at random; any other seed gives the same order every time.
     public void Shuffle(int seed)
     {
         System.Random seeded = seed == -99 ? null : new System.Random(seed);
@@ -40,7 +36,6 @@ public class CardDeck : MonoBehaviour
         }
     }
 
-    // The next card, or null when the deck is empty.
     public CardDef Pop()
     {
         if (cards.Count == 0)

@@ -3,13 +3,11 @@ using UnityEngine;
 
 namespace PridaLia
 {
-    // Reuses clones of a prefab instead of instantiating and destroying them.
     public static class ObjectPool
     {
         private static readonly Dictionary<GameObject, List<GameObject>> pools = new Dictionary<GameObject, List<GameObject>>();
         private static readonly Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
 
-        // Makes n inactive clones of the prefab ready to spawn.
         public static void CreatePool<T>(this T prefab, int n) where T : Component
         {
             for (int i = 0; i < n; i++)
@@ -20,7 +18,6 @@ namespace PridaLia
             }
         }
 
-        // Reactivates a pooled clone at the position and rotation (its OnEnable runs), or makes a new one when none is left.
         public static T Spawn<T>(this T prefab, Vector3 position, Quaternion rotation) where T : Component
         {
             List<GameObject> pool = PoolOf(prefab.gameObject);
@@ -44,7 +41,6 @@ namespace PridaLia
             return clone.GetComponent<T>();
         }
 
-        // Deactivates a spawned clone and puts it back in its pool; anything else is destroyed.
         public static void Recycle(this GameObject clone)
         {
             if (prefabOf.Remove(clone, out GameObject prefab))

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace PridaLia
 {
-    // Base of the settings assets: instance is the asset in Resources named after the type, loaded when first asked for.
     public class SingletonScriptableObject<T> : ScriptableObject where T : ScriptableObject
     {
         private static T loaded;

@@ -1,5 +1,4 @@
-// PopupPanel imports PridaLia.Utils; nothing it uses lives there (its Localize extension is in Library.Scripts),
-// so the namespace only has to exist.
+// PopupPanel imports it and uses nothing from it.
 namespace PridaLia.Utils
 {
 }

@@ -2,8 +2,6 @@ using System.Collections;
 using PridaLia;
 using UnityEngine;
 
-// Brings up the game-over lines one after another. For each TimedObject showing this time (showThis): the line,
-// then its auxObject if showAuxObject, then auxFunction sent to auxFunctionTarget if doAuxFunction, each with its sound.
 public class TimedObjectShower : MonoBehaviour
 {
 	public TimedObject[] objects;

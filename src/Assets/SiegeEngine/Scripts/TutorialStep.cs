@@ -1,8 +1,6 @@
 using PridaLia;
 using UnityEngine;
 
-// One tutorial card. show() puts its panel up and holds SiegeManager.showingTutorial until the player completes it:
-// a Button on the panel (or a message) sends "doComplete", which takes it down and shows the next step, if any.
 public class TutorialStep : MonoBehaviour
 {
 	public GameObject panel;

@@ -1,4 +1,4 @@
-// Statistics.cs imports the namespace Zalmevel but uses nothing from it; declaring it is enough.
+// Statistics.cs imports it and uses nothing from it.
 namespace Zalmevel
 {
 }

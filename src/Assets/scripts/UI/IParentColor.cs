@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Library.Scripts.UI
 {
-    // A colour source that ChildColor components follow.
     public interface IParentColor
     {
         Color color { get; }

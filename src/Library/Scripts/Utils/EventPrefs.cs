@@ -4,8 +4,6 @@ using UnityEngine.Events;
 
 namespace Library.Scripts.Utils
 {
-    // Prefs, kept in ObscuredPrefs, that tell a key's listeners (with the key) when it is set. A listener added with
-    // onlyWhenChanged hears only the sets that change the stored value.
     public static class EventPrefs
     {
         private static readonly Dictionary<string, List<(UnityAction<string> callback, bool onlyWhenChanged)>> listeners =

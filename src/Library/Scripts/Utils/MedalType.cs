@@ -1,6 +1,5 @@
 namespace Library.Scripts.Utils
 {
-    // The tournament medals; Combined stands for all three.
     public enum MedalType
     {
         Gold,

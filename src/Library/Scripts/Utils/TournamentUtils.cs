@@ -7,9 +7,6 @@ using TelleRel.Scripts.LocalHighscoreData;
 
 namespace Library.Scripts.Utils
 {
-    // The Insta tournament schedule. Tournaments run back to back in play windows of TournamentLength counted from
-    // Epoch. A tournament's id is the UTC end of its window as "yyyyMMddHHmmss": fixed width, so ids sort in time
-    // order. Its results are final when its window ends.
     public static class TournamentUtils
     {
         private const string IdFormat = "yyyyMMddHHmmss";
@@ -19,7 +16,6 @@ namespace Library.Scripts.Utils
 
         public static DateTime? Current => DateTime.UtcNow;
 
-        // The schedule is known once server settings have been received, on this run or an earlier one (cached).
         public static bool TournamentAvailable =>
             ServerSettingsManager.Instance.areSettingsReceived || ObscuredPrefs.HasKey("serverSettings");
 
@@ -36,7 +32,7 @@ namespace Library.Scripts.Utils
             }
         }
 
-        // The id of the window that holds time.
+        // A tournament's id is the UTC end of its window.
         private static string GetTournamentId(DateTime time)
         {
             long length = TournamentLength.Value.Ticks;
@@ -49,8 +45,6 @@ namespace Library.Scripts.Utils
             return GetTournamentId(Current.Value);
         }
 
-        // With resumable, the saved unfinished tournament while it is open. Otherwise the present tournament, or the
-        // next one once the player has a score in the present one.
         public static string GetNextAvailableTournamentId(bool resumable)
         {
             string saved = ObscuredPrefs.GetString("tournamentseedName", string.Empty);
@@ -67,7 +61,6 @@ namespace Library.Scripts.Utils
             return GetTournamentId(GetDate(present));
         }
 
-        // The deck seed of a tournament: the same for everyone, never negative (so never the random -99).
         public static int GetTournamentSeed(string id)
         {
             int seed = 17;
@@ -75,16 +68,14 @@ namespace Library.Scripts.Utils
             {
                 seed = unchecked(seed * 31 + c);
             }
-            return seed & int.MaxValue;
+            return seed & int.MaxValue; // never the random -99
         }
 
-        // The seed of the deal the game offers now: the saved unfinished tournament while it is open.
         public static int GetCurrentTournamentSeed()
         {
             return GetTournamentSeed(GetNextAvailableTournamentId(true));
         }
 
-        // The end of the tournament's window (UTC); DateTime.MinValue for no id.
         public static DateTime GetDate(string id)
         {
             DateTime.TryParseExact(id, IdFormat, CultureInfo.InvariantCulture,
@@ -97,7 +88,6 @@ namespace Library.Scripts.Utils
             return GetDate(id);
         }
 
-        // The tournament's number: its window's place in the schedule, counting from 1.
         public static string GetDisplayName(this string id)
         {
             return ((GetDate(id) - Epoch).Ticks / TournamentLength.Value.Ticks).ToString();
@@ -118,8 +108,6 @@ namespace Library.Scripts.Utils
             return GetDateTimeOfResults(seed) + KeepResults < Current.Value;
         }
 
-        // "2 hours 5 minutes" (words) or "2h 5m": days, hours, minutes, and seconds when asked for or under a minute;
-        // zero units are left out unless zeros is set and a larger unit is shown.
         public static string TimeSpanToString(TimeSpan span, bool seconds, bool words, bool zeros)
         {
             if (span < TimeSpan.Zero)
@@ -140,13 +128,11 @@ namespace Library.Scripts.Utils
             return string.Join(" ", parts);
         }
 
-        // The colour of a medal by place, as the tournament list's bullets draw it.
         public static string PlaceToHexColor(this int place)
         {
             return place == 1 ? "EFE267" : place == 2 ? "CCE2E2" : "BAA479";
         }
 
-        // A medal in TMP rich text: sprite 1 of the text's sprite asset is the medal, sprite 0 the medal with a border.
         private static string Medal(int place, bool border)
         {
             return "<sprite=" + (border ? 0 : 1) + " color=#" + place.PlaceToHexColor() + ">";

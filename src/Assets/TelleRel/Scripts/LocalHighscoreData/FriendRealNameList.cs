@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace TelleRel.Scripts.LocalHighscoreData
 {
-    // The display names of the players met on leaderboards, by user id; saved under "LHFriendList".
     [Serializable]
     public class FriendRealNameList
     {
@@ -14,7 +13,6 @@ namespace TelleRel.Scripts.LocalHighscoreData
             names[userId] = displayName;
         }
 
-        // The stored name, or the id itself for a player not met yet.
         public string getDisplayName(string userId)
         {
             return names.TryGetValue(userId, out string name) ? name : userId;

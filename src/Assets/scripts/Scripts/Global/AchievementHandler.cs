@@ -8,18 +8,14 @@ using PridaLia;
 using TMPro;
 using UnityEngine;
 
-// One achievement; the scene fills the list, in the order the cloud save keeps them.
 [Serializable]
 public class Achievement
 {
-	public string appleID; // the id SiegeManager passes to achieve, also the platform's id
+	public string appleID;
 	public string title;
 	public bool achieved;
 }
 
-// The player's achievements: earned once each, kept in ObscuredPrefs "achievement_" + appleID and in the cloud,
-// reported to the platform while signed in to Google Play, announced in a notice, listed in the achievements panel.
-// Also the notices for the unlocked Vegas bets and modes.
 public class AchievementHandler : MonoBehaviour
 {
 	public Achievement[] achievements;
@@ -64,7 +60,6 @@ public class AchievementHandler : MonoBehaviour
 		showNotice("Achievement Unlocked!\n" + achievement.title);
 	}
 
-	// Reports every earned achievement again (after signing in).
 	public void ensureAchievementsSent()
 	{
 		foreach(Achievement achievement in achievements)
@@ -76,14 +71,12 @@ public class AchievementHandler : MonoBehaviour
 		}
 	}
 
-	// To Google Play and to Game Center.
 	private void report(Achievement achievement)
 	{
 		PlayGamesPlatform.Instance.ReportProgress(achievement.appleID, 100.0, success => { });
 		Singleton<SiegeManager>.Instance.gamecenterReportAchievement(achievement.appleID);
 	}
 
-	// Writes the count of earned achievements and the list with each one's state.
 	public void updateNumComplete()
 	{
 		int complete = 0;
@@ -157,7 +150,6 @@ public class AchievementHandler : MonoBehaviour
 		NotificationsManager.Instance.DisplayUnlockableNotice(bet + " Bets", "For a bank of " + bank + ".");
 	}
 
-	// Notices come up one at a time, each for noticeSeconds.
 	private void showNotice(string text)
 	{
 		notices.Enqueue(text);

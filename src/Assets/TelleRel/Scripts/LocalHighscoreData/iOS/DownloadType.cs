@@ -2,7 +2,6 @@ using System;
 
 namespace TelleRel.Scripts.LocalHighscoreData.iOS
 {
-    // Where a leaderboard is read from.
     [Flags]
     public enum DownloadType
     {

@@ -2,7 +2,6 @@ using System;
 
 namespace TelleRel.Scripts.LocalHighscoreData.iOS
 {
-    // One page of one leaderboard.
     [Serializable]
     public class ScoreBoardIdentity
     {

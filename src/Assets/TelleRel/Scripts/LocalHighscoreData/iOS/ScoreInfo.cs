@@ -2,7 +2,6 @@ using System;
 
 namespace TelleRel.Scripts.LocalHighscoreData.iOS
 {
-    // One row of a score table.
     [Serializable]
     public class ScoreInfo
     {

@@ -4,7 +4,6 @@ using UnityEngine;
 public class TutorialStep : MonoBehaviour
 {
 	public GameObject panel;
-	public TutorialStep next;
 
 	private static TutorialStep current;
 
@@ -28,9 +27,5 @@ public class TutorialStep : MonoBehaviour
 		current = null;
 		panel.SetActive(false);
 		Singleton<SiegeManager>.Instance.showingTutorial = false;
-		if (next != null)
-		{
-			next.show();
-		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -156,14 +157,13 @@ namespace TelleRel.Scripts.LocalHighscoreData
             }
         }
 
-        // leaderboardId is "TELLEREL_<seed>_<family>". The cloud's records are kept in the local list (the panels read a
-        // finished tournament's results there); cb is called once: with the cloud's answer, or a failure after 30 s.
-        public System.Collections.IEnumerator GetLeaderboardCoroutine(string leaderboardId, System.Action<LeaderboardResults> cb)
+        // leaderboardId is "TELLEREL_<seed>_<family>"; the records are kept in the local list.
+        public IEnumerator GetLeaderboardCoroutine(string leaderboardId, GetLeaderboardCallback cb)
         {
-            var parts = leaderboardId.Split(new[] { '_' }, 3);
+            string[] parts = leaderboardId.Split(new char[] { '_' }, 3);
             LeaderboardResults results = null;
             cloudLeaderboardsManager.GetLeaderboard(parts[1], parts[2], 1, 100, SCORE_PLATFORM_FOR_SYNC, null, r => results = r);
-            var timeout = Time.time + 30f;
+            float timeout = Time.time + 30f;
             yield return new WaitUntil(() => results != null || Time.time > timeout);
             if (results != null && results.Success)
             {

@@ -130,10 +130,18 @@ namespace SageHost
             return "";
         }
 
-        // Trashed cards keep their small suit and number in view; a card that wiggles (a hint) is marked ~.
+        // Trashed cards keep their small suit and number in view, ^ where the peek spreads them; a card that wiggles (a
+        // hint) is marked ~.
         static string CardText(CardInfo card, HandManager pile, SiegeManager manager) =>
-            pile == manager.trashPile ? card.name
+            pile == manager.trashPile ? card.name + (Spread(card, pile) ? "^" : "")
                 : (card.selected ? "*" : "") + (card.revealed ? card.name : "##") + (pile != manager.bonusCard && card.transform.localScale != Vector3.one ? "~" : "");
+
+        // The peek spreads a card when the next one lies the reveal spacing above it rather than the card spacing.
+        static bool Spread(CardInfo card, HandManager pile)
+        {
+            int i = pile.cards.IndexOf(card);
+            return i < pile.cards.Count - 1 && pile.cards[i + 1].targetPos.y - card.targetPos.y > card.cardWidth + (pile.cardSpacing + pile.revealCardSpacing) / 2;
+        }
 
         public static void Print(TextWriter output)
         {
@@ -156,14 +164,15 @@ namespace SageHost
             SiegeManager manager = Object.FindObjectOfType<SiegeManager>();
             if (manager != null && manager.piles.Any(p => OnScreen(p.gameObject) && p.cards != null && p.cards.Count > 0))
             {
-                output.WriteLine("[Table] bottom to top, ## face down, * selected, ~ wiggling");
+                output.WriteLine("[Table] bottom to top, ## face down, * selected, ~ wiggling, ^ spread by the peek");
                 foreach (HandManager pile in manager.piles.Concat(new[] { manager.bonusCard, manager.trashPile }))
-                    output.WriteLine("  " + pile.name + ": " + string.Join(" ", (pile.cards ?? new List<CardInfo>()).Select(c => CardText(c, pile, manager))));
+                    output.WriteLine("  " + pile.name + ": " + string.Join(" ", (pile.cards ?? new List<CardInfo>()).Select(c => CardText(c, pile, manager)))
+                        + (pile.bonus.gameObject.activeInHierarchy ? " (bonus)" : ""));
             }
             if (DeviceScreen.Current is DeviceScreen.Panel panel)
                 output.WriteLine("[Alert] " + panel.Title + ": " + Plain(panel.Text) + " (tap " + string.Join(", ", panel.Buttons) + ")");
             var taps = scene.Where(go => OnScreen(go) && go.GetComponent<CardInfo>() == null && go.transform.GetComponents<IEventSystemHandler>().Length > 0 && Cover(go) == null)
-                .Select(go => go.name).Distinct();
+                .Select(go => go.name + ((go == manager?.trash || go == manager?.trashReusable) && go.transform.localScale != Vector3.one ? "~" : "")).Distinct();
             output.WriteLine("[Tap] " + string.Join(", ", taps));
         }
     }

@@ -18,7 +18,7 @@ namespace SageSolitaire.Tests
 
             var piles = screen.Split('\n').Where(l => l.TrimStart().StartsWith("Pile ")).ToList();
             Assert.Equal(9, piles.Count);
-            Assert.All(piles, p => Assert.Matches(@"\[\w+_\w+\]$", p.Trim()));
+            Assert.All(piles, p => Assert.Matches(@"\[\w+_\w+\]( \(bonus\))?$", p.Trim()));
             Assert.Matches(@"BonusCard: \[\w+_\w+\]", screen);
             Assert.Equal(51, game.Manager.piles.Sum(p => p.cards.Count));
         }

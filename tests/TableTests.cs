@@ -25,6 +25,8 @@ namespace SageSolitaire.Tests
             Assert.StartsWith("Tap cards from at least two rows", Game.Line(s, "Tip"));
             Assert.Equal(51, g.Manager.piles.Sum(p => p.cards.Count));
             Assert.Equal(1, PlayerPrefs.GetInt("doneTutorialCards", 0));
+            string bonus = Game.Line(s, "BonusCard").Split('_')[1];
+            Assert.All(Enumerable.Range(0, 9).Select(i => Game.Line(s, "Pile " + i)), pile => Assert.Equal(pile.Replace(" (bonus)", "").EndsWith(bonus), pile.EndsWith(" (bonus)")));
 
             // A tip holds the next one back: the trash tip waits for the bonus tip to be put away.
             s = g.Run("tap Got It", "tap Bonus Info", "show");
@@ -126,19 +128,14 @@ namespace SageSolitaire.Tests
             bool Wiggling(GameObject o) => o.transform.localScale != Vector3.one;
             g.Run("tap Hint", "wait 0.5");
             Assert.Equal(new[] { "[7_Hearts]", "[7_Spades]" }, g.Manager.piles.Where(p => p.cards.Count > 0).Select(p => p.cards[^1]).Where(c => Wiggling(c.gameObject)).Select(c => c.name));
-            g.Run("tap [7_Hearts]", "tap [7_Spades]", "tap Cash In", "wait 2.5", "tap Hint", "wait 0.5");
-            Assert.True(Wiggling(g.Manager.trashReusable));
+            string s = g.Run("tap [7_Hearts]", "tap [7_Spades]", "tap Cash In", "wait 2.5", "tap Hint", "wait 0.5", "show");
+            Assert.Contains(" Trash Icon 2~,", Game.Taps(s));
 
             // Held down, the trash spreads its cards within one of the selected 3: the 4, not the 6 of the 5 trashed before.
-            bool[] Spread()
-            {
-                var cards = g.Manager.trashPile.cards;
-                return cards.Skip(1).Select((c, i) => c.targetPos.y - cards[i].targetPos.y > 1f).ToArray();
-            }
-            g.Run("tap [5_Spades]", "tap Cash In", "wait 1", "tap [3_Hearts]", "press Trash Peek", "wait 0.1");
-            Assert.Equal(new[] { true, false, false, false, false, false }, Spread());
-            g.Run("release Trash Peek", "wait 0.1");
-            Assert.DoesNotContain(true, Spread());
+            s = g.Run("tap [5_Spades]", "tap Cash In", "wait 1", "tap [3_Hearts]", "press Trash Peek", "wait 0.1", "show");
+            Assert.Equal("[4_Clubs]^ [9_Diamonds] [6_Spades] [Q_Hearts] [7_Hearts] [7_Spades] [5_Spades]", Game.Line(s, "Trash"));
+            s = g.Run("release Trash Peek", "wait 0.1", "show");
+            Assert.DoesNotContain("^", Game.Line(s, "Trash"));
         }
 
         [Fact]

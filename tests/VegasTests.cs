@@ -136,8 +136,10 @@ namespace SageSolitaire.Tests
         [Fact]
         public void GritBetsFromItsOwnBankHasNoResetAndDiesAtZero()
         {
-            var g = Install(GritUnlocked);
+            // Unlocked at the start by the Vegas highscore: the tip shows on the menu.
+            var g = Install(() => ObscuredPrefs.SetInt("highscore_vegas", 800));
             string s = g.Run("wait 2", "show");
+            Assert.StartsWith("True Grit unlocked", Game.Line(s, "Tip"));
             Assert.Equal("Current Bank: $500", Game.Line(s, "Grit Bank"));
             s = g.Run("tap Grit", "wait 5", "tap Bet Up", "tap Bet", "wait 2", "show");
             Assert.Equal("GRIT", Game.Line(s, "Mode"));

@@ -233,9 +233,9 @@ namespace SageHost
             pause.menuPositions = new Vector3[pause.menuItems.Length];
         }
 
-        static TutorialStep Tutorial(string name, string text, GameObject target = null, string method = "doComplete")
+        static TutorialStep Tutorial(string name, string text, GameObject target = null, string method = "doComplete", Transform parent = null)
         {
-            var step = Add<TutorialStep>(name, Table, 0f, 0f);
+            var step = Add<TutorialStep>(name, parent ?? Table, 0f, 0f);
             step.panel = Obj(name + " Panel", step.transform, 0f, 0f, -8f);
             Text("Tip", step.panel.transform, 0f, 1f, text);
             Tap(target == null ? "Got It" : "Next", step.panel.transform, 0f, -2f, target ?? step.gameObject, method);
@@ -253,7 +253,7 @@ namespace SageHost
             sm.tutorialPilesClear = Tutorial("Tutorial Piles Clear", "Clearing a pile scores a bonus: the higher the row, the bigger the bonus.");
             sm.tutorialCribbage = Tutorial("Tutorial Fifteens", "Fifteens: any cards that add up to 15 make a hand.");
             sm.tutorialComplete = Tutorial("Tutorial Complete", "You're ready. Good luck!");
-            sm.tutorialGrit = Tutorial("Tutorial Grit", "True Grit unlocked: Vegas rules with a bank you can't reset.");
+            sm.tutorialGrit = Tutorial("Tutorial Grit", "True Grit unlocked: Vegas rules with a bank you can't reset.", parent: MainMenu);
             sm.tutorialVegasOverview = Tutorial("Tutorial Vegas", "Vegas: place a bet, clear rows to raise your multiplier, and only bonus-suit hands pay.",
                 sm.gameObject, "showTutorialVegasOverviewCard2");
             sm.tutorialVegasOverviewCard2 = Tutorial("Tutorial Vegas Bet", "Your bet is placed. Good luck!");

@@ -37,7 +37,8 @@ namespace StandIns
 
         public static void Later(Action action) => later.Add(action);
 
-        // ---- loading: objects made between BeginLoad and EndLoad wake together at EndLoad, as a loaded scene does
+        // ---- loading: objects made between BeginLoad and EndLoad wake together at EndLoad, as a loaded scene does,
+        // then get OnApplicationPause(false), as Unity sends it at launch just after Awake
 
         public static void BeginLoad() => loading++;
 
@@ -48,6 +49,7 @@ namespace StandIns
             foreach (GameObject go in SceneObjects)
                 if (go.transform.parent == null && go.activeInHierarchy)
                     WakeAll(go);
+            Pause(false);
         }
 
         // A prefab or other asset: never in the scene, never woken; Instantiate makes live copies of it.

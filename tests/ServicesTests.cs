@@ -178,16 +178,21 @@ namespace SageSolitaire.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("doneTutorialVegasOverview2", 0));
         }
 
-        // Replays with a low score spend the two rechargeable coins; the next one shows an interstitial, which refills them.
+        // Replays with a low score spend the two rechargeable coins; the next one shows an interstitial, which refills them,
+        // each time.
         [Fact]
         public void TwoFreeReplaysThenAnAdBeforeTheNextDeal()
         {
             Game g = TournamentTests.Installed();
-            g.Run("tap Single", "wait 3", "tap New Game", "wait 5", "tap New Game", "wait 5");
-            Assert.Equal(0, ObscuredPrefs.GetInt("rechargeableCoins", 2));
+            g.Run("tap Single", "wait 3");
             int coins = ObscuredPrefs.GetInt("coins", 3);
-            g.Run("tap New Game", "wait 5");
-            Assert.Equal(2, ObscuredPrefs.GetInt("rechargeableCoins", 2));
+            for (int round = 0; round < 2; round++)
+            {
+                g.Run("tap New Game", "wait 5", "tap New Game", "wait 5");
+                Assert.Equal(0, ObscuredPrefs.GetInt("rechargeableCoins", 2));
+                g.Run("tap New Game", "wait 5");
+                Assert.Equal(2, ObscuredPrefs.GetInt("rechargeableCoins", 2));
+            }
             Assert.Equal(coins, ObscuredPrefs.GetInt("coins", 3));
             Assert.Equal(51, g.Manager.piles.Sum(p => p.cards.Count));
             Assert.False(g.Manager.gameStarted);

@@ -1,6 +1,7 @@
 // Stand-in for the Heyzap ads SDK (namespace Heyzap): Fetch makes an ad available; Show tells the display listener
 // "show", then on a later frame the ad closes ("hide", or "incentivized_result_complete" and "hide" for a rewarded
-// video). Nothing is bought or paid.
+// video). A closed interstitial is fetched again, as the SDK's automatic fetching does (FLAG_NO_OPTIONS leaves it on).
+// Nothing is bought or paid.
 using System;
 using StandIns;
 
@@ -77,6 +78,7 @@ namespace Heyzap
         public static void Show()
         {
             unit.Show("hide");
+            Engine.Later(Fetch);
         }
     }
 

@@ -22,7 +22,8 @@ namespace SageSolitaire.Tests
         readonly StringWriter output = new StringWriter();
         readonly Commands commands;
 
-        // A new install (a fresh prefs folder), or a later run of the one whose folder is given.
+        // A new install (a fresh prefs folder; the consent alert of its first run answered "Don't Allow"), or a later run
+        // of the one whose folder is given.
         public Game(string prefs = null, int seed = 1)
         {
             Prefs = prefs ?? Directory.CreateTempSubdirectory("sage-test-").FullName;
@@ -33,6 +34,8 @@ namespace SageSolitaire.Tests
             UnityEngine.Random.InitState(seed);
             Scene.Build();
             commands = new Commands(output);
+            if (prefs == null)
+                Run("tap Don't Allow");
         }
 
         static Dictionary<FieldInfo, object> firstValues;
@@ -60,8 +63,8 @@ namespace SageSolitaire.Tests
         // The table's tips, past the first.
         public const string TableTips = "Cards TryIt Bonus Trash TrashPost PilesClear Cribbage";
 
-        // A returning player's install (it opens on the main menu): the tips named are done, and `prefs` sets more
-        // before the game starts.
+        // A returning player's install (it opens on the main menu, consent denied): the tips named are done, and `prefs`
+        // sets more before the game starts.
         public static Game Returning(string tipsDone = "Cards", int seed = 1, Action prefs = null)
         {
             string folder = Directory.CreateTempSubdirectory("sage-test-").FullName;
@@ -71,7 +74,9 @@ namespace SageSolitaire.Tests
                 PlayerPrefs.SetInt("doneTutorial" + tip, 1);
             prefs?.Invoke();
             PlayerPrefs.Save();
-            return new Game(folder, seed);
+            var g = new Game(folder, seed);
+            g.Run("tap Don't Allow");
+            return g;
         }
 
         // An install whose first session, the intro deal, is over: it opens on the main menu.

@@ -67,23 +67,31 @@ namespace SageSolitaire.Tests
             Console.SetError(stderr);
         }
 
+        // The first run asks; "Allow" starts the analytics session, the next run asks nothing, and Privacy in Options asks
+        // again and keeps a changed answer.
         [Fact]
-        public void ConsentDecidesTheAnalyticsSessionAndThePrivacyButtonShows()
+        public void ConsentIsAskedAtTheFirstRunAndChangedFromPrivacy()
         {
             var log = new StringWriter();
             Console.SetError(log);
-            Game g = TournamentTests.Installed();
-            Assert.DoesNotContain("Flurry: session started", log.ToString());
-            Assert.Contains("NoodleNews: session started (google, limit tracking True)", log.ToString());
-
-            PlayerPrefs.SetInt("NoodleGdprTrackingAllowed", 1);
-            g.Quit();
-            g = new Game(g.Prefs);
-            string screen = g.Run("wait 1", "tap Options", "wait 1", "tap Privacy", "tap More Games", "show");
+            var g = new Game(Directory.CreateTempSubdirectory("sage-test-").FullName);
+            Assert.Contains("[Alert] Your Privacy", g.Run("wait 1", "show"));
+            g.Run("tap Allow", "wait 3", "tap Got It", "wait 1");
             Assert.Contains("Flurry: session started", log.ToString());
             Assert.Contains("limit tracking False", log.ToString());
+            g.Quit();
+
+            g = new Game(g.Prefs);
+            Assert.DoesNotContain("[Alert]", g.Run("wait 1", "show"));
+            Assert.Contains("[Alert] Your Privacy", g.Run("tap Options", "wait 1", "tap Privacy", "show"));
+            g.Run("tap Don't Allow", "tap More Games");
             Assert.Contains("NoodleNews: more games", log.ToString());
-            Assert.Contains(" Privacy,", screen);
+            g.Quit();
+
+            log.GetStringBuilder().Clear();
+            new Game(g.Prefs).Run("wait 1");
+            Assert.DoesNotContain("Flurry: session started", log.ToString());
+            Assert.Contains("limit tracking True", log.ToString());
         }
 
         // The server is down: the score is kept unposted and the highscores say so; back up, the next read answers and

@@ -1,7 +1,9 @@
-// Stand-in for the Noodlecake publisher SDK: the GDPR consent popup (Noodle.Gdpr, Noodle.Gdpr.UI) answers with the
-// saved consent choice (PlayerPrefs key "NoodleGdprTrackingAllowed", 1 = allowed; none saved: not allowed), and the
-// news client (global NoodleNewsClient) writes to the log and never has a pending creative.
+// Stand-in for the Noodlecake publisher SDK: the GDPR consent popup (Noodle.Gdpr, Noodle.Gdpr.UI) is an alert on the
+// device screen whose answer is saved (PlayerPrefs key "NoodleGdprTrackingAllowed", 1 = allowed; none saved: not
+// allowed) and passed on; ShowIfRequired answers at once with a saved choice. The news client (global
+// NoodleNewsClient) writes to the log and never has a pending creative.
 using System;
+using StandIns;
 using UnityEngine;
 
 namespace Noodle.Gdpr
@@ -26,12 +28,20 @@ namespace Noodle.Gdpr.UI
     {
         public static void ShowIfRequired(Action<bool> onClosed)
         {
-            onClosed(Gdpr.IsTrackingAllowed);
+            if (PlayerPrefs.HasKey("NoodleGdprTrackingAllowed"))
+                onClosed(Gdpr.IsTrackingAllowed);
+            else
+                Show(onClosed);
         }
 
         public static void Show(Action<bool> onClosed)
         {
-            onClosed(Gdpr.IsTrackingAllowed);
+            DeviceScreen.Open("Your Privacy", "Allow Sage Solitaire and its partners to use your data for analytics and ads?",
+                new[] { "Allow", "Don't Allow" }, label =>
+                {
+                    PlayerPrefs.SetInt("NoodleGdprTrackingAllowed", label == "Allow" ? 1 : 0);
+                    onClosed(label == "Allow");
+                });
         }
     }
 }

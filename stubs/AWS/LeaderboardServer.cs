@@ -11,7 +11,6 @@ using System.Linq;
 using System.Net;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using System.Threading;
 using Amazon.DynamoDBv2.Model;
 using Amazon.Runtime;
 using Amazon.SimpleNotificationService.Model;
@@ -62,22 +61,14 @@ internal static class LeaderboardServer
     static T WithTables<T>(Func<Dictionary<string, List<Dictionary<string, AttributeValue>>>, T> handle)
     {
         FileStream file;
-        for (int attempt = 1; ; attempt++)
+        try
         {
-            try
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(StandInSettings.LeaderboardServerFile)));
-                file = new FileStream(StandInSettings.LeaderboardServerFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
-                break;
-            }
-            catch (IOException) when (attempt < 5)
-            {
-                Thread.Sleep(20); // the other player's request may hold the file
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-            {
-                throw new AmazonServiceException("The leaderboard server cannot be reached: " + e.Message, new WebException(e.Message));
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(StandInSettings.LeaderboardServerFile)));
+            file = new FileStream(StandInSettings.LeaderboardServerFile, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+        }
+        catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+        {
+            throw new AmazonServiceException("The leaderboard server cannot be reached: " + e.Message, new WebException(e.Message));
         }
         using (file)
         {
@@ -103,15 +94,7 @@ internal static class LeaderboardServer
 
     public static PublishResponse Publish(PublishRequest request)
     {
-        JsonElement score;
-        try
-        {
-            score = JsonDocument.Parse(JsonDocument.Parse(request.Message).RootElement.GetProperty("default").GetString()).RootElement;
-        }
-        catch (Exception e) when (e is JsonException || e is KeyNotFoundException || e is InvalidOperationException)
-        {
-            throw Invalid("InvalidParameter", "Invalid parameter: Message");
-        }
+        JsonElement score = JsonDocument.Parse(JsonDocument.Parse(request.Message).RootElement.GetProperty("default").GetString()).RootElement;
         return WithTables(tables =>
         {
             if (request.TopicArn == SaveTopicArn)

@@ -1,7 +1,4 @@
 // Stand-in for AdColony's ADCVideoZoneType (global namespace); only named as a type by ADCVideoZone.
 public enum ADCVideoZoneType
 {
-    None,
-    Interstitial,
-    V4VC
 }

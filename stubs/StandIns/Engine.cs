@@ -113,15 +113,14 @@ namespace StandIns
 
         // ---- pointer events, sent as Unity's EventSystem does: to the first object up the hierarchy with a handler
 
-        public static void PointerDown(GameObject go) => Execute<IPointerDownHandler>(go, default, (h, e) => h.OnPointerDown(e));
-        public static void PointerUp(GameObject go) => Execute<IPointerUpHandler>(go, default, (h, e) => h.OnPointerUp(e));
-        public static void PointerClick(GameObject go) => Execute<IPointerClickHandler>(go, default, (h, e) => h.OnPointerClick(e));
-        public static void Drag(GameObject go, Vector2 offset) => Execute<IDragHandler>(go, offset, (h, e) => h.OnDrag(e));
+        public static void PointerDown(GameObject go) => Execute<IPointerDownHandler>(go, (h, e) => h.OnPointerDown(e));
+        public static void PointerUp(GameObject go) => Execute<IPointerUpHandler>(go, (h, e) => h.OnPointerUp(e));
+        public static void PointerClick(GameObject go) => Execute<IPointerClickHandler>(go, (h, e) => h.OnPointerClick(e));
 
-        static void Execute<T>(GameObject go, Vector2 offset, Action<T, PointerEventData> send)
+        static void Execute<T>(GameObject go, Action<T, PointerEventData> send)
         {
             Vector3 screen = Camera.main != null ? Camera.main.WorldToScreenPoint(go.transform.position) : Vector3.zero;
-            var data = new PointerEventData { position = new Vector2(screen.x + offset.x, screen.y + offset.y) };
+            var data = new PointerEventData { position = new Vector2(screen.x, screen.y) };
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 var handlers = t.gameObject.components.OfType<T>().Where(h => !(h is Behaviour b) || b.enabled).ToList();

@@ -101,10 +101,6 @@ namespace SA.iOS.Foundation
 
     public enum ISN_NSStoreDidChangeExternallyReason
     {
-        ServerChange,
-        InitialSyncChange,
-        QuotaViolationChange,
-        AccountChange
     }
 
     public class ISN_NSStoreDidChangeExternallyNotification

@@ -37,12 +37,6 @@ namespace UnityEngine
             set => m_LocalPosition = parentTransform == null ? value : value - parentTransform.position;
         }
 
-        public Quaternion localRotation
-        {
-            get => m_LocalRotation;
-            set => m_LocalRotation = value;
-        }
-
         public Quaternion rotation
         {
             get => parentTransform == null ? m_LocalRotation : parentTransform.rotation * m_LocalRotation;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UI (UnityEngine.UI) and event system (UnityEngine.EventSystems): graphics keep their colour and
 // text; a Button invokes onClick when clicked while active and interactable. The host delivers the pointer events
-// (StandIns.Engine.PointerDown/Up/Click/Drag).
+// (StandIns.Engine.PointerDown/Up/Click).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

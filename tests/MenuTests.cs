@@ -12,14 +12,23 @@ namespace SageSolitaire.Tests
     public class MenuTests
     {
         // A player who knows the deal: a depth-first search over the piles (face-down cards too) for hands and
-        // trashes that empty the table; then taps them, each hand's cards and Cash In (Trash for one card). The last
-        // one ends the game a second later.
+        // trashes that empty the table, each hand judged by the game's rules; then taps them, each hand's cards and
+        // Cash In (Trash for one card). The last one ends the game a second later.
         static void ClearTable(Game g)
         {
-            List<CardDef>[] piles = g.Manager.piles.Select(p => p.cards.Select(c => c.def).ToList()).ToArray();
+            List<CardInfo>[] piles = g.Manager.piles.Select(p => p.cards.ToList()).ToArray();
             int[] height = piles.Select(p => p.Count).ToArray();
             var seen = new HashSet<string>();
             var plan = new List<int[]>();
+            bool IsHand(int[] move)
+            {
+                var hand = new HandManager();
+                hand.init();
+                foreach (int i in move)
+                    hand.addCard(piles[i][height[i] - 1]);
+                hand.processHand();
+                return hand.curHandQuality > HandManager.HandQuality.Nothing;
+            }
             bool Search(int trashes)
             {
                 if (height.Sum() == 0)
@@ -27,7 +36,7 @@ namespace SageSolitaire.Tests
                 if (!seen.Add(string.Join(",", height) + "/" + trashes))
                     return false;
                 var moves = Enumerable.Range(1, 511).Select(m => Enumerable.Range(0, 9).Where(i => (m >> i & 1) == 1).ToArray())
-                    .Where(m => m.All(i => height[i] > 0) && (m.Length == 1 ? trashes > 0 : m.Length <= 5 && IsHand(m.Select(i => piles[i][height[i] - 1]).ToList())))
+                    .Where(m => m.All(i => height[i] > 0) && (m.Length == 1 ? trashes > 0 : m.Length <= 5 && IsHand(m)))
                     .OrderByDescending(m => m.Length);
                 foreach (int[] move in moves)
                 {
@@ -45,19 +54,6 @@ namespace SageSolitaire.Tests
             {
                 g.Run(move.Select(i => "tap " + g.Manager.piles[i].cards[^1].name).Append("tap Cash In").Append("wait 1").ToArray());
             }
-        }
-
-        // Sage's hands of top cards from two rows at least: a pair, three of a kind, a three or five card straight
-        // (ace high or low), four of a kind, a five card flush or a full house.
-        static bool IsHand(List<CardDef> cards)
-        {
-            List<int> v = cards.Select(c => c.Value).ToList();
-            int n = v.Count, min = v.Min();
-            string shape = string.Concat(v.GroupBy(x => x).Select(x => x.Count()).OrderBy(x => x));
-            bool straight = n >= 3 && Enumerable.Range(1, n - 1).All(i => v.Contains(min + i) || i == n - 1 && min == 2 && v.Contains(14));
-            bool flush = cards.All(c => c.Suit == cards[0].Suit);
-            bool valid = n == 2 ? shape == "2" : n == 3 ? straight || shape == "3" : n == 4 ? shape == "4" : straight || flush || shape == "23";
-            return valid && cards.Select(c => c.Row).Distinct().Count() > 1;
         }
 
         [Fact]

@@ -257,20 +257,5 @@ namespace SageSolitaire.Tests
             Assert.Equal(20, (int)g.Manager.score);
             Assert.True(g.Manager.achievements.achievements.Single(a => a.appleID == "WASTEFUL").achieved);
         }
-
-        // A streak a tournament left (streakBonus 4: x5) multiplies no hand in the other modes (fails until the
-        // SiegeManager mend that limits the multiplier to the tournament).
-        [Fact]
-        public void TheTournamentStreakMultipliesNoHandInOtherModes()
-        {
-            var g = Install();
-            Game.SaveGame("single", "K_Clubs", "5_Hearts@0 6_Spades@3 7_Hearts@4 8_Hearts@6 9_Hearts@7");
-            g.Run("wait 1", "tap Single", "wait 2");
-            g.Manager.streakBonus = 4;
-            string s = g.Run("tap [5_Hearts]", "tap [6_Spades]", "tap [7_Hearts]", "tap [8_Hearts]", "tap [9_Hearts]", "show");
-            Assert.Equal("5 Card Straight - 50pts", Game.Line(s, "Hand"));
-            g.Run("tap Cash In", "wait 0.5");
-            Assert.Equal(50, (int)g.Manager.score);
-        }
     }
 }

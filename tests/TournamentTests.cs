@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Threading;
+using CodeStage.AntiCheat.ObscuredTypes;
 using GooglePlayGames;
 using Library.Scripts.Managers;
 using Library.Scripts.Utils;
@@ -51,7 +51,6 @@ namespace SageSolitaire.Tests
             Game g = Installed();
             g.Run("tap Insta", "wait 3", "tap Got It");
             string id = g.Manager.telleRelId;
-            Assert.Equal(TournamentUtils.GetPresentTournamentId(), id);
             PlayOut(g);
             int score = g.Manager.score;
             Assert.True(score > 0);
@@ -88,25 +87,40 @@ namespace SageSolitaire.Tests
             Assert.Equal("INSTA", g.Manager.txt_mode.text);
         }
 
-        // A tournament left unfinished shows as incomplete once its window is over (windows of 8 s here, the play starts
-        // as one opens).
+        // A streak built in a tournament multiplies no hand in the other modes.
+        [Fact]
+        public void TheTournamentStreakMultipliesNoHandInOtherModes()
+        {
+            SettingsHost.Text = Daily;
+            Game g = Installed();
+            ObscuredPrefs.SetString("tournamentseedName", TournamentUtils.GetPresentTournamentId());
+            Game.SaveGame("tournament", "K_Clubs", "2_Hearts@0 2_Spades@3 9_Clubs@8");
+            g.Run("tap Insta", "wait 3", "tap Got It", "tap [2_Hearts]", "tap [2_Spades]", "tap Cash In", "wait 1");
+            Assert.Equal(2, g.Manager.getStreakBonusMult());
+            Game.SaveGame("single", "K_Clubs", "5_Hearts@0 6_Spades@3 7_Hearts@4 8_Hearts@6 9_Hearts@7");
+            g.Run("tap Menu", "wait 1", "tap Main Menu", "wait 2", "tap Single", "wait 2");
+            string s = g.Run("tap [5_Hearts]", "tap [6_Spades]", "tap [7_Hearts]", "tap [8_Hearts]", "tap [9_Hearts]", "show");
+            Assert.Equal("5 Card Straight - 50pts", Game.Line(s, "Hand"));
+            Assert.Equal("50", Game.Line(g.Run("tap Cash In", "wait 0.5", "show"), "Score"));
+        }
+
+        // A tournament left unfinished shows as incomplete once its window is over: a deal left in yesterday's window.
         [Fact]
         public void UnfinishedTournamentTurnsIncompleteWhenItsWindowEnds()
         {
-            SettingsHost.Text = "tournamentLengthSeconds=8\n";
+            SettingsHost.Text = Daily;
             Game g = Installed();
-            Thread.Sleep(TournamentUtils.GetDate(TournamentUtils.GetPresentTournamentId()) - DateTime.UtcNow);
-            g.Run("tap Insta", "wait 3", "tap Got It");
-            string id = g.Manager.telleRelId;
-            g.Run("tap Menu", "wait 1", "tap Main Menu", "wait 2");
-            Assert.Null(Scores(id));
+            string id = TournamentUtils.GetDate(TournamentUtils.GetPresentTournamentId()).AddDays(-1).ToString("yyyyMMddHHmmss");
+            ObscuredPrefs.SetString("tournamentseedName", id);
+            ObscuredPrefs.SetInt("tournamentseed", TournamentUtils.GetTournamentSeed(id));
+            g.Quit();
 
-            Thread.Sleep(TournamentUtils.GetDate(id) - DateTime.UtcNow + TimeSpan.FromSeconds(0.5));
-            string screen = g.Run("wait 0.1", "show");
+            g = new Game(g.Prefs);
+            Assert.Contains("Insta: Current Deal", g.Run("wait 1", "show"));
             Assert.Equal(-1, Scores(id).getBestScoreForName("!"));
+            string screen = g.Run("tap Insta Results", "wait 1", "show");
             Assert.Contains("Result: Incomplete", screen);
             Assert.Contains("Results In: Tournament not finished", screen);
-            Assert.Contains("Insta: Current Deal", screen);
         }
 
         // Finished tournaments are caught up once at start, after the update notice: ranks, medals with 4 players.

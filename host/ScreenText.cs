@@ -134,7 +134,10 @@ namespace SageHost
         // hint) is marked ~.
         static string CardText(CardInfo card, HandManager pile, SiegeManager manager) =>
             pile == manager.trashPile ? card.name + (Spread(card, pile) ? "^" : "")
-                : (card.selected ? "*" : "") + (card.revealed ? card.name : "##") + (pile != manager.bonusCard && card.transform.localScale != Vector3.one ? "~" : "");
+                : (card.selected ? "*" : "") + (card.revealed ? card.name : "##") + (pile != manager.bonusCard && Wiggling(card.gameObject) ? "~" : "");
+
+        // A hint wiggles an object by pulsing its scale.
+        static bool Wiggling(GameObject go) => go.transform.localScale != Vector3.one;
 
         // The peek spreads a card when the next one lies the reveal spacing above it rather than the card spacing.
         static bool Spread(CardInfo card, HandManager pile)
@@ -172,7 +175,7 @@ namespace SageHost
             if (DeviceScreen.Current is DeviceScreen.Panel panel)
                 output.WriteLine("[Alert] " + panel.Title + ": " + Plain(panel.Text) + " (tap " + string.Join(", ", panel.Buttons) + ")");
             var taps = scene.Where(go => OnScreen(go) && go.GetComponent<CardInfo>() == null && go.transform.GetComponents<IEventSystemHandler>().Length > 0 && Cover(go) == null)
-                .Select(go => go.name + ((go == manager?.trash || go == manager?.trashReusable) && go.transform.localScale != Vector3.one ? "~" : "")).Distinct();
+                .Select(go => go.name + ((go == manager?.trash || go == manager?.trashReusable) && Wiggling(go) ? "~" : "")).Distinct();
             output.WriteLine("[Tap] " + string.Join(", ", taps));
         }
     }

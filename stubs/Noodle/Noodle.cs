@@ -10,6 +10,8 @@ namespace Noodle.Gdpr
 {
     public static class Gdpr
     {
+        internal const string TrackingAllowedKey = "NoodleGdprTrackingAllowed";
+
         public static bool IsGdprApplicable
         {
             get { return true; }
@@ -17,7 +19,7 @@ namespace Noodle.Gdpr
 
         public static bool IsTrackingAllowed
         {
-            get { return PlayerPrefs.GetInt("NoodleGdprTrackingAllowed", 0) == 1; }
+            get { return PlayerPrefs.GetInt(TrackingAllowedKey, 0) == 1; }
         }
     }
 }
@@ -28,7 +30,7 @@ namespace Noodle.Gdpr.UI
     {
         public static void ShowIfRequired(Action<bool> onClosed)
         {
-            if (PlayerPrefs.HasKey("NoodleGdprTrackingAllowed"))
+            if (PlayerPrefs.HasKey(Gdpr.TrackingAllowedKey))
                 onClosed(Gdpr.IsTrackingAllowed);
             else
                 Show(onClosed);
@@ -39,7 +41,7 @@ namespace Noodle.Gdpr.UI
             DeviceScreen.Open("Your Privacy", "Allow Sage Solitaire and its partners to use your data for analytics and ads?",
                 new[] { "Allow", "Don't Allow" }, label =>
                 {
-                    PlayerPrefs.SetInt("NoodleGdprTrackingAllowed", label == "Allow" ? 1 : 0);
+                    PlayerPrefs.SetInt(Gdpr.TrackingAllowedKey, label == "Allow" ? 1 : 0);
                     onClosed(label == "Allow");
                 });
         }

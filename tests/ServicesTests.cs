@@ -10,6 +10,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using GooglePlayGames;
 using Library.Scripts.Managers;
 using Library.Scripts.Utils;
+using StandIns;
 using TelleRel.Scripts.LocalHighscoreData;
 using TelleRel.Scripts.LocalHighscoreData.iOS;
 using UnityEngine;
@@ -121,6 +122,58 @@ namespace SageSolitaire.Tests
             Assert.True(Scores().scores[0].posted);
             string screen = g.Run("tap Insta Results", "wait 1", "tap Tournament(Clone)", "wait 1", "show");
             Assert.Contains("Player: Tester\n  Points: 420", screen);
+        }
+
+        // Each read answers its caller with records of its own: a friends read done before its last batch leaves no filter
+        // for the next read. A read whose query fails, first or between friend batches, still answers, as does a sync.
+        [Fact]
+        public void EachLeaderboardReadAnswersItsCallerWithItsOwnRecords()
+        {
+            Game g = TournamentTests.Installed();
+            var cloud = LocalHighscoreListManager.Instance.cloudLeaderboardsManager;
+            foreach (var (user, score) in new[] { ("Ann", 900), ("Bob", 500), ("Cy", 300) })
+                cloud.SubmitScore("1", "tournament", user, user, "android", score);
+            cloud.SubmitScore("2", "tournament", "Ann", "Ann", "android", 100);
+            g.Run("wait 1");
+            string down = Path.Combine(g.Prefs, "file", "server.json");
+            File.WriteAllText(Path.Combine(g.Prefs, "file"), "");
+            // The read, over 30 frames; the server is unreachable from frame `downAt` on.
+            LeaderboardResults Read(string id, int count, string[] friends, int downAt = 30)
+            {
+                LeaderboardResults results = null;
+                cloud.GetLeaderboard(id, "tournament", 1, count, "android", friends, r => results = r);
+                for (int frame = 0; frame < 30; frame++)
+                {
+                    if (frame == downAt)
+                        Environment.SetEnvironmentVariable("SAGE_LEADERBOARD_SERVER", down);
+                    Engine.Frame(Engine.Step);
+                }
+                return results;
+            }
+            string Users(LeaderboardResults r) => string.Join(" ", r.Records.Cast<LeaderboardRecord>().Select(x => x.UserId));
+            string[] friends = Enumerable.Range(0, 50).Select(i => "F" + i).Prepend("Bob").ToArray();
+
+            Assert.Equal("Bob", Users(Read("1", 1, friends)));
+            LeaderboardResults all = Read("1", 10, null);
+            Assert.Equal("Ann Bob Cy", Users(all));
+            Assert.Equal("Ann", Users(Read("2", 10, null)));
+            Assert.Equal("Ann Bob Cy", Users(all));
+
+            LeaderboardResults failed = Read("1", 10, friends, 2);
+            Assert.Equal((false, "Bob"), (failed.Success, Users(failed)));
+            var handler = GamecenterHandler.Instance;
+            bool idler = true;
+            ScoreTable shown = null;
+            handler.idlerVisibleCallback = visible => idler = visible;
+            handler.highscoresSetCallback = table => shown = table;
+            handler.getAndSyncLeaderboard("tournament", "1");
+            g.Run("wait 1");
+            Assert.False(idler);
+            Assert.Equal("no internet", shown.scores.Single().name);
+
+            Environment.SetEnvironmentVariable("SAGE_LEADERBOARD_SERVER", null);
+            failed = Read("1", 10, null, 1);
+            Assert.Equal((false, "Read leaderboards query failed due to a data error."), (failed.Success, failed.Message));
         }
 
         [Fact]

@@ -200,6 +200,14 @@ namespace TelleRel.Scripts.LocalHighscoreData.iOS
                     scoreReturnData.Add(returnData);
                     SetIdlerVisible(false);
                 }
+                else
+                {
+                    ReturnData returnData = new ReturnData();
+                    returnData.id = family + seed + "0";
+                    returnData.names = "no internet";
+                    scoreReturnData.Add(returnData);
+                    SetIdlerVisible(false);
+                }
             };
 
             if (useFriends)
@@ -421,7 +429,7 @@ namespace TelleRel.Scripts.LocalHighscoreData.iOS
                 Debug.Log(lastRequestedBoard + "_____" + scoreReturnData.Count);
                 foreach (ReturnData data in scoreReturnData)
                 {
-                    if (data.id == lastRequestedBoard.id)
+                    if (lastRequestedBoard != null && data.id == lastRequestedBoard.id)
                     {
                         Debug.Log(data.id + " / / / / " + lastRequestedBoard);
                         SetHighscores(ScoreTable.SetScores(lastRequestedBoard, data.names, data.scores));

@@ -350,7 +350,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 			                                      		Score = record.Score
 			                                      });
 			//Escaping the Lambda function string so weird characters don't break the parsing.
-			string publishMsg = "{ \"default\": \"" + recordJson.Replace("\"", "\\\"") + "\" }";
+			string publishMsg = "{ \"default\": \"" + recordJson.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\" }";
 			WriteDebug("Publish Message = " + publishMsg);
 			WriteDebug("Before Publish Call...");
 			PublishRequest pubReq = new PublishRequest()
@@ -580,7 +580,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 				{
 					if (get_result.Exception != null)
 					{
-						_lbGetLeaderboardCallback(new LeaderboardResults(false, "Failed to retrieve leaderboard details due to a data error.", null));
+						_lbGetLeaderboardCallback?.Invoke(new LeaderboardResults(false, "Failed to retrieve leaderboard details due to a data error.", null));
 						ResetGetLeaderboard();
 						return;
 					}
@@ -599,7 +599,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 					catch (Exception ex)
 					{
 						Debug.LogException(ex);
-						_lbGetLeaderboardCallback(new LeaderboardResults(false, ex.Message, null));
+						_lbGetLeaderboardCallback?.Invoke(new LeaderboardResults(false, ex.Message, null));
 						ResetGetLeaderboard();
 						return;
 					}
@@ -708,6 +708,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 					{
 						if (result.Exception != null)
 						{
+							_lbGetLeaderboardCallback(new LeaderboardResults(false, "Read leaderboards query failed due to a data error.", null));
 							ResetGetLeaderboard();
 							throw new LeaderboardsManagerException("Read leaderboards query failed due to a data error.", result.Exception);
 						}
@@ -834,8 +835,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 					}
 					recallQuery = true;
 				}
-
-				if (_lbGetLeaderboardFriendsQueue.Count > 0)
+				else if (_lbGetLeaderboardFriendsQueue.Count > 0)
 				{
 					request = BuildQueryRequest(config);
 					recallQuery = true;
@@ -848,6 +848,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 						{
 							if (result.Exception != null)
 							{
+								_lbGetLeaderboardCallback(new LeaderboardResults(false, "Query failed due to a data error.", new ArrayList(this._lbGetLeaderboardResultsList)));
 								ResetGetLeaderboard();
 								throw new LeaderboardsManagerException("Query failed due to a data error.", result.Exception);
 							}
@@ -864,7 +865,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 			WriteDebug("ReadLeaderboards: Results count = " + this._lbGetLeaderboardResultsList.Count.ToString());
 			if (_lbGetLeaderboardCallback != null)
 			{
-				_lbGetLeaderboardCallback(new LeaderboardResults(true, string.Empty, this._lbGetLeaderboardResultsList));
+				_lbGetLeaderboardCallback(new LeaderboardResults(true, string.Empty, new ArrayList(this._lbGetLeaderboardResultsList)));
 			}
 			ResetGetLeaderboard();
 		}
@@ -878,6 +879,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 		{
 			_lbGetLeaderboardCancelRequest = false;
 			_lbGetLeaderboardCallback = null;
+			_lbGetLeaderboardFriendsQueue.Clear();
 
 			if (this.delayedleaderboardRequests.Count == 0)
 			{

@@ -255,7 +255,7 @@ public class Statistics : MonoBehaviour
 					}
 					else if (differenceValue < 0)
 					{
-						difference = "<size=70%><#DA6E54>(-" + differenceValue + ")</color>";
+						difference = "<size=70%><#DA6E54>(" + differenceValue + ")</color>";
 					}
 
 
@@ -283,7 +283,7 @@ public class Statistics : MonoBehaviour
 					}
 					else if (differenceValue < 0)
 					{
-						difference = "<size=70%><#DA6E54>(-" + differenceValue + ")</color>";
+						difference = "<size=70%><#DA6E54>(" + differenceValue + ")</color>";
 					}
 
 
@@ -293,7 +293,7 @@ public class Statistics : MonoBehaviour
 				}
 				else
 				{
-					tx_score_rank.text = "";
+					tx_time_rank.text = "";
 					ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, (int)rank);
 					ObscuredPrefs.Save();
 				}
@@ -311,7 +311,7 @@ public class Statistics : MonoBehaviour
 					}
 					else if (differenceValue < 0)
 					{
-						difference = "<size=70%><#DA6E54>(-" + differenceValue + ")</color>";
+						difference = "<size=70%><#DA6E54>(" + differenceValue + ")</color>";
 					}
 
 
@@ -321,7 +321,7 @@ public class Statistics : MonoBehaviour
 				}
 				else
 				{
-					tx_score_rank.text = "";
+					tx_clears_rank.text = "";
 					ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, (int)rank);
 					ObscuredPrefs.Save();
 				}
@@ -337,9 +337,9 @@ public class Statistics : MonoBehaviour
 		//now get the player's score:
 		IScore myScore = data.PlayerScore;
 
-		Debug.Log("[Zalmevel] Leaderboard " + manager.getLeaderboardNameFromID(myScore.leaderboardID) + "  " + myScore.leaderboardID + " rank: " + myScore.rank + " : " + myScore.formattedValue);
+		Debug.Log("[Zalmevel] Leaderboard " + manager.getLeaderboardNameFromID(myScore?.leaderboardID) + "  " + myScore?.leaderboardID + " rank: " + myScore?.rank + " : " + myScore?.formattedValue);
 
-		int newRank = (int)myScore.rank;
+		int newRank = myScore != null ? (int)myScore.rank : 0;
 		string leaderboardNameFromID = manager.getLeaderboardNameFromID(data.Id);
 		//We're keeping track of the GC rank internally, too.
 		if (leaderboardNameFromID.Contains("Score"))
@@ -398,7 +398,7 @@ public class Statistics : MonoBehaviour
 
 	private string getEndingForNum(int num)
 	{
-		if (num == 11 || num == 12 || num == 13)
+		if (num % 100 == 11 || num % 100 == 12 || num % 100 == 13)
 		{
 			return "th";
 		}

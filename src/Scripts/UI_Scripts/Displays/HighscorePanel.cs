@@ -221,7 +221,7 @@ namespace Library.Scripts.UI.Displays
                 if (downButton.interactable)
                 {
                     var value = (page - 1) * SCORE_TABLE_SIZE + 1;
-                    downButtonText.text = $"< {value}-{value + SCORE_TABLE_SIZE}";
+                    downButtonText.text = $"< {value}-{value + SCORE_TABLE_SIZE - 1}";
                 }
 
                 upButton.interactable = results.Records.Count == SCORE_TABLE_SIZE + 1;
@@ -229,7 +229,7 @@ namespace Library.Scripts.UI.Displays
                 if (upButton.interactable)
                 {
                     var value = (page + 1) * SCORE_TABLE_SIZE + 1;
-                    upButtonText.text = $"{value}-{value + SCORE_TABLE_SIZE} >";
+                    upButtonText.text = $"{value}-{value + SCORE_TABLE_SIZE - 1} >";
                 }
 
                 var records = new List<LeaderboardRecord>();

@@ -36,7 +36,7 @@ namespace TelleRel.Scripts.LocalHighscoreData
                              float end_date = 0,
                              int min_score = 0,
                              int max_score = 0,
-                             int score_descending = 0,
+                             int score_descending = 1,
                              int scores_max = 0,
                              int store_if_better = 1,
                              int store_multiple_per_user = 1,

@@ -75,6 +75,7 @@ namespace TelleRel.Scripts.LocalHighscoreData
             if (LocalHighscoreListManager.verbose)
                 Debug.Log((success ? "Success received" : "Failed!") + " with message: " + message);
 
+            currentlyLoadingFromCloud = false;
             if (success)
             {
                 int counter = 0;
@@ -88,7 +89,6 @@ namespace TelleRel.Scripts.LocalHighscoreData
                         Debug.Log("Added Record " + counter + ": " + record.UserName + " - " + record.Score);
                     }
                 }
-                currentlyLoadingFromCloud = false;
                 myGroup.saveGroup();
             }
         }

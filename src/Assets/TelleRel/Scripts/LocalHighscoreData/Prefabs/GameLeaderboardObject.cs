@@ -121,7 +121,7 @@ namespace TelleRel.Scripts.LocalHighscoreData.Prefabs
             }
             else
             {
-                title.text += " // offline";
+                title.text = title.text.Replace(" // offline", string.Empty) + " // offline";
             }
 
             updatePageButtonsActive();

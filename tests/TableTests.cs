@@ -36,6 +36,8 @@ namespace SageSolitaire.Tests
             s = g.Run("tap Cash In", "wait 1", "show");
             Assert.StartsWith("Hands with a card", Game.Line(s, "Tip"));
             Assert.StartsWith("Trashed!", Game.Line(g.Run("tap Got It", "wait 0.5", "show"), "Tip"));
+            // Its indicator, put away, rests where it was built.
+            Assert.Equal(-6f, g.Manager.i_trashes.transform.localPosition.y);
             g.Run("tap Got It");
             g.Quit();
 

@@ -49,6 +49,7 @@ public class TutorialIndicator : MonoBehaviour
 
 	public void killWiggle()
 	{
+		LeanTween.cancel(this.gameObject);
 		this.transform.localPosition = this.transform.localPosition.MoveYTo(initialY);
 	}
 

@@ -36,6 +36,8 @@ public class Button : InputEventHandler {
 	
 	public override void OnPointerDown(PointerEventData pointerInfo) {
 		if (enabled) {
+			if (actOnPress && !behaveLikeButton)
+				target.SendMessage(method);
 			if (behaveLikeButton) {
 				if (actOnPress) {
 					target.SendMessage(method);

@@ -572,7 +572,10 @@ public class SiegeManager : Singleton<SiegeManager> {
 		initGamecenterLater = true;
 		tryAgainTarget = new Action (newGameSingle);
 		txt_mode.text = "SINGLE";
-		init ();
+		if (!inited) {
+			init ();
+			inited = true;
+		}
 		clearOldGame ();
 		newGameSingle ();
 	}
@@ -2834,6 +2837,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 	}
 
 	public void showExitDialog() {
+		EtceteraAndroidManager.alertButtonClickedEvent -= ExitOnBack;
 		EtceteraAndroidManager.alertButtonClickedEvent += ExitOnBack;
 		EtceteraAndroid.showAlert ("Quit", "Are you sure you'd like to quit Sage Solitaire?", "Quit", "Cancel");
 	}

@@ -242,7 +242,7 @@ public class VegasModeController : MonoBehaviour
 			tx_MainMenuCurrentBank.text = tx_MainMenuCurrentBank.text + "</color>  <#aaaaaa>/</color>  Best: <#94B77B>$" + highscore.ToCommaString();
 		}
 
-		if(highscore_grit > 0)
+		if(highscore_grit > 0 && (bool)gritDead == false)
 		{
 			tx_MainMenuCurrentBankGrit.text = tx_MainMenuCurrentBankGrit.text + "</color>  <#aaaaaa>/</color>  Best: <#94B77B>$" + highscore_grit.ToCommaString();
 		}
@@ -365,7 +365,7 @@ public class VegasModeController : MonoBehaviour
 					gritModeButton.enabled = false;
 					gritDead = true;
 
-					tx_MainMenuCurrentBankGrit.text = "Final Bank: <#5b0e15>-$" + sav_grit * -1;
+					tx_MainMenuCurrentBankGrit.text = "Final Bank: <#5b0e15>" + (sav_grit < 0 ? "-$" : "$") + (sav_grit * -1).ToCommaString();
 					var highscore_grit = ObscuredPrefs.GetInt("highscore_grit", 0);
 					tx_MainMenuCurrentBankGrit.text = tx_MainMenuCurrentBankGrit.text + "</color>  <#aaaaaa>/</color>  Best: <#94B77B>$" + highscore_grit.ToCommaString();
 				}

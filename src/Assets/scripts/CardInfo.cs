@@ -106,9 +106,9 @@ public class CardInfo : InputEventHandler
                 moving = false;
             }
 
-            if (!myTransform.rotation.Equals(targetRot))
+            if (!myTransform.rotation.Equals(Quaternion.Euler(targetRot.x, targetRot.y, targetRot.z)))
             {
-                myTransform.rotation = Quaternion.Slerp(myTransform.rotation, Quaternion.Euler(targetRot.x, targetRot.y, targetRot.z), Time.deltaTime * 6.0f);
+                myTransform.rotation = Quaternion.Slerp(myTransform.rotation, Quaternion.Euler(targetRot.x, targetRot.y, targetRot.z), Time.deltaTime * rotationLerpSpeed);
             }
 
             myTransform.position = newPos;

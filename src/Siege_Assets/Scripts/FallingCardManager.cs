@@ -70,6 +70,7 @@ public class FallingCardManager : MonoBehaviour {
 						UnityEngine.Random.Range(0, 360)
 						));
 			
+				card.setIndex(layer);
 				card.cardManager = this;
 				card.GetComponent<CardArtManager>().changeBackgroundPattern((int) manager.cardBGPattern);
 				card.GetComponent<CardArtManager>().setNightMode(manager.nightMode);

@@ -47,6 +47,7 @@ namespace Library.Scripts.UI.DisplayCollection.Tweens
 
             if (!Mathf.Approximately(start, end))
             {
+                LeanTween.cancel(gameObject);
                 LeanTween.value(gameObject, SetDisplay, start, end, timeToTween)
                     .setEase(leanTweenType)
                     .setIgnoreTimeScale(true)

@@ -85,6 +85,12 @@ namespace SageSolitaire.Tests
             Assert.Equal("Tester", LocalHighscoreListManager.serviceAlias);
             g.Run("tap Insta", "wait 3");
             Assert.Equal("INSTA", g.Manager.txt_mode.text);
+
+            // Signed out again, a Single game's score reaches Google Play at the next sign-in.
+            g.Run("tap Menu", "wait 1", "tap Main Menu", "wait 2", "tap Options", "wait 1", "tap Google Play", "tap Back", "wait 1", "tap Single", "wait 3");
+            PlayOut(g);
+            g.Run("tap Menu", "wait 1", "tap Main Menu", "wait 2", "tap Insta", "wait 1", "tap Ok", "wait 1");
+            Assert.Contains("1. Tester  " + g.Manager.score, g.Run("tap Close", "wait 1", "tap Options", "wait 1", "tap Single Score", "show"));
         }
 
         // A streak built in a tournament multiplies no hand in the other modes.
@@ -162,6 +168,10 @@ namespace SageSolitaire.Tests
             g = new Game(g.Prefs);
             Assert.DoesNotContain("Catching up:", g.Run("wait 3", "show"));
             Assert.Equal(1, TelleRelsManager.silver);
+
+            // One more, finished while the app was away, is caught up when it comes back.
+            LocalHighscoreListManager.Instance.submitScore(700, "!", "tournament", Past(6));
+            Assert.Contains("#" + Past(6).GetDisplayName() + " - You ranked #1", g.Run("wait 1", "pause", "resume", "wait 2", "show"));
         }
     }
 }

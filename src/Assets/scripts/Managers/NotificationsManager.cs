@@ -155,6 +155,9 @@ namespace Library.Scripts.Managers
     {
       yield return TryAndShowUpdateInfoAsync();
       StartCollectingFinishedTournaments();
+      // A frame on, so that a startup that ran through at once has had its coroutine stored.
+      yield return null;
+      startUpProcessCoroutine = null;
     }
 
     private IEnumerator TryAndShowUpdateInfoAsync()

@@ -30,6 +30,9 @@ namespace Library.Scripts.Managers
     {
       base.OnDestroy();
       TelleRelsManager.Instance.gameCenterAuthFinished -= GameCenterManager_OnAuthFinished;
+      EventPrefs.RemoveListener("tournament.Gold", MedalCountChanged);
+      EventPrefs.RemoveListener("tournament.Silver", MedalCountChanged);
+      EventPrefs.RemoveListener("tournament.Bronze", MedalCountChanged);
 
       foreach(var action in actions)
       {
@@ -101,8 +104,12 @@ namespace Library.Scripts.Managers
     private void AddTournamentListener(string prefs, UnityAction<string> reportScore)
     {
       reportScore(prefs);
+      if(actions.ContainsKey(prefs))
+      {
+        EventPrefs.RemoveListener(prefs, actions[prefs]);
+      }
       EventPrefs.AddListener(prefs, reportScore, true);
-      actions.Add(prefs, reportScore);
+      actions[prefs] = reportScore;
     }
 
     private void SubmitScore(string leaderboard, int score)

@@ -85,7 +85,7 @@ namespace Library.Scripts.Managers
 
       foreach(var line in lines)
       {
-        var keyValue = line.Split('=');
+        var keyValue = line.Split(new[] { '=' }, 2);
 
         if(keyValue.Length < 2)
         {

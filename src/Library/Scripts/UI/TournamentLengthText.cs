@@ -29,6 +29,11 @@ namespace Library.Scripts.UI
             StartCoroutine(UpdateTextAsync());
         }
 
+        private void OnDisable()
+        {
+            Singleton<ServerSettingsManager>.Instance.settingsReceived.RemoveListener(SettingsReceived);
+        }
+
         // Lifecycle
         private void SettingsReceived()
         {

@@ -25,7 +25,7 @@ namespace Library.Scripts.UI.TournamentsCompletePanel
 
 #pragma warning disable 0414
         [SerializeField]
-        private readonly List<TournamentResultsInfo> m_tournamentResults =
+        private List<TournamentResultsInfo> m_tournamentResults =
             new List<TournamentResultsInfo>();
 #pragma warning restore 0414
 

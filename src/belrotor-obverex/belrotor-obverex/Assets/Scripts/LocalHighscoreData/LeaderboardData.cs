@@ -657,7 +657,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 			{
 				throw new LeaderboardsManagerException("Null response received by StartReadLeaderboards.");
 			}
-			_lbGetLeaderboardResultsList.Clear();
+			_lbGetLeaderboardResultsList = new ArrayList();
 			if (get_response.IsItemSet)
 			{
 				Dictionary<string, AttributeValue> item = get_response.Item;
@@ -848,7 +848,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 						{
 							if (result.Exception != null)
 							{
-								_lbGetLeaderboardCallback(new LeaderboardResults(false, "Query failed due to a data error.", new ArrayList(this._lbGetLeaderboardResultsList)));
+								_lbGetLeaderboardCallback(new LeaderboardResults(false, "Query failed due to a data error.", this._lbGetLeaderboardResultsList));
 								ResetGetLeaderboard();
 								throw new LeaderboardsManagerException("Query failed due to a data error.", result.Exception);
 							}
@@ -865,7 +865,7 @@ namespace TelleRel.Scripts.LocalHighscoreData {
 			WriteDebug("ReadLeaderboards: Results count = " + this._lbGetLeaderboardResultsList.Count.ToString());
 			if (_lbGetLeaderboardCallback != null)
 			{
-				_lbGetLeaderboardCallback(new LeaderboardResults(true, string.Empty, new ArrayList(this._lbGetLeaderboardResultsList)));
+				_lbGetLeaderboardCallback(new LeaderboardResults(true, string.Empty, this._lbGetLeaderboardResultsList));
 			}
 			ResetGetLeaderboard();
 		}

@@ -36,15 +36,13 @@ public class Button : InputEventHandler {
 	
 	public override void OnPointerDown(PointerEventData pointerInfo) {
 		if (enabled) {
-			if (actOnPress && !behaveLikeButton)
+			if (actOnPress) {
 				target.SendMessage(method);
-			if (behaveLikeButton) {
-				if (actOnPress) {
-					target.SendMessage(method);
-					if (behaveLikeButton) {
-						Singleton<SiegeManager>.Instance.playButtonDownSound();
-					}
+				if (behaveLikeButton) {
+					Singleton<SiegeManager>.Instance.playButtonDownSound();
 				}
+			}
+			if (behaveLikeButton) {
 				LeanTween.cancel(gameObject);
 				LeanTween.scale(gameObject, nativeScale * 1.05f, 0.1f).setEase(LeanTweenType.easeInOutCubic);
 			}

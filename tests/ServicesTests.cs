@@ -11,8 +11,8 @@ using GooglePlayGames;
 using Library.Scripts.Managers;
 using Library.Scripts.Utils;
 using StandIns;
-using TelleRel.Scripts.LocalHighscoreData;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using UnityEngine;
 using Xunit;
 

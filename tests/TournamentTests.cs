@@ -4,7 +4,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using GooglePlayGames;
 using Library.Scripts.Managers;
 using Library.Scripts.Utils;
-using TelleRel.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData;
 using Xunit;
 
 namespace SageSolitaire.Tests
@@ -50,7 +50,7 @@ namespace SageSolitaire.Tests
             SettingsHost.Text = Daily;
             Game g = Installed();
             g.Run("tap Insta", "wait 3", "tap Got It");
-            string id = g.Manager.telleRelId;
+            string id = g.Manager.tournamentId;
             PlayOut(g);
             int score = g.Manager.score;
             Assert.True(score > 0);
@@ -153,7 +153,7 @@ namespace SageSolitaire.Tests
             Assert.Contains("Title: Catching up:", screen);
             Assert.Contains("#" + Past(2).GetDisplayName() + " - You ranked #2", screen);
             Assert.Contains("#" + Past(3).GetDisplayName() + " - You ranked #1", screen);
-            Assert.Equal((0, 1, 0), (TelleRelsManager.gold, TelleRelsManager.silver, TelleRelsManager.bronze));
+            Assert.Equal((0, 1, 0), (TournamentsManager.gold, TournamentsManager.silver, TournamentsManager.bronze));
 
             screen = g.Run("tap Ok", "wait 1", "tap Insta Results", "wait 1", "show");
             Assert.Contains("Insta Results: x0   x1   x0", screen);
@@ -167,7 +167,7 @@ namespace SageSolitaire.Tests
 
             g = new Game(g.Prefs);
             Assert.DoesNotContain("Catching up:", g.Run("wait 3", "show"));
-            Assert.Equal(1, TelleRelsManager.silver);
+            Assert.Equal(1, TournamentsManager.silver);
 
             // One more, finished while the app was away, is caught up when it comes back.
             LocalHighscoreListManager.Instance.submitScore(700, "!", "tournament", Past(6));

@@ -2,7 +2,7 @@
 // game, the seeded deck select and the legacy leaderboard panel.
 using System.Collections.Generic;
 using System.Linq;
-using TelleRel.Scripts.LocalHighscoreData.Prefabs;
+using Tournament.Scripts.LocalHighscoreData.Prefabs;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Audio;

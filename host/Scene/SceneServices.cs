@@ -10,8 +10,8 @@ using Library.Scripts.UI.Displays;
 using Library.Scripts.UI.TournamentsCompletePanel;
 using Library.Scripts.Utils;
 using StandIns;
-using TelleRel.Scripts.LocalHighscoreData;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using TMPro;
 using UnityEngine;
 using UButton = UnityEngine.UI.Button;
@@ -42,7 +42,7 @@ namespace SageHost
         // The managers wake in this order: the lists and the cloud before the notifications, which read them in Awake.
         static partial void BuildServices()
         {
-            Add<TelleRelsManager>("Tournaments Manager");
+            Add<TournamentsManager>("Tournaments Manager");
             var cloud = Add<LeaderboardsManager>("Leaderboards");
             Set(cloud, "IdentityPoolId", "us-east-1:6c1e2f0a-5d4b-4e2a-9b7c-3f8e1d2a4b5c");
             Set(cloud, "ClientId", "siegegames");
@@ -72,7 +72,7 @@ namespace SageHost
             Set(Manager, "m_highScorePanel", Highscores);
 
             TextMeshPro insta = Text("Insta", MainMenu, 0f, -3.5f, "Insta");
-            var deal = insta.gameObject.AddComponent<TelleRelText>();
+            var deal = insta.gameObject.AddComponent<TournamentText>();
             var play = insta.gameObject.AddComponent<UButton>();
             play.onClick.AddListener(Tournaments.PlayTournament);
             Set(deal, "m_button", play);

@@ -8,8 +8,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using PridaLia;
-using TelleRel.Scripts.LocalHighscoreData;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using Library.Scripts.UI.Displays;
 using VELBEZO;
 using TMPro;
@@ -293,7 +293,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 
 	#region SeededMode
 	public int seed;
-	public string telleRelId;
+	public string tournamentId;
 	#endregion
 
 	//Tutorial for when the game user has already purchased the In-App
@@ -316,7 +316,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 				PlayerPrefs.SetInt("approvedGamecenter", 0);
 				PlayerPrefs.Save();
 			}
-			TelleRelsManager.Instance.authenticateGameCenter();
+			TournamentsManager.Instance.authenticateGameCenter();
 		}
 	}
 
@@ -360,7 +360,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 		HapticFeedbackIOS.initNotificationFeedback();
 		HapticFeedbackIOS.initImpactFeedback(2);
 
-		TelleRelsManager.Instance.gameCenterAuthFinished += OnAuthFinished;
+		TournamentsManager.Instance.gameCenterAuthFinished += OnAuthFinished;
 
 		cameraOnGame = false;
 		paused = true;
@@ -616,10 +616,10 @@ public class SiegeManager : Singleton<SiegeManager> {
 			       + " Ticks: " + ObscuredPrefs.GetLong("vegasSaveTicks_" + modeName, 0));
 	}
 
-	void saveTelleRelState()
+	void saveTournamentState()
 	{
-		ObscuredPrefs.SetString("tournamentseedName", telleRelId);
-		ObscuredPrefs.SetInt("tournamentseed", TournamentUtils.GetTournamentSeed(telleRelId));
+		ObscuredPrefs.SetString("tournamentseedName", tournamentId);
+		ObscuredPrefs.SetInt("tournamentseed", TournamentUtils.GetTournamentSeed(tournamentId));
 		ObscuredPrefs.SetInt("tournamentstreakBonus", streakBonus);
 	}
 
@@ -664,7 +664,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 			if (modeName == vegasModeName || modeName == gritModeName) {
 				saveVegasState ();
 			} else if (modeName == "tournament") {
-				saveTelleRelState ();
+				saveTournamentState ();
 			}
 
 			if (modeName == singleSeededModeName || modeName == doubleSeededModeName) {
@@ -703,13 +703,13 @@ public class SiegeManager : Singleton<SiegeManager> {
 		setTotalVegasSavingsText ();
 	}
 
-	bool tryLoadTelleRelState()
+	bool tryLoadTournamentState()
 	{
-		telleRelId = ObscuredPrefs.GetString("tournamentseedName");
+		tournamentId = ObscuredPrefs.GetString("tournamentseedName");
 		streakBonus = 0;
-		if ((string.IsNullOrEmpty(telleRelId)) || !(TournamentUtils.Current.HasValue && TournamentUtils.GetDateTimeOfResults(telleRelId) >= TournamentUtils.Current.Value))
+		if ((string.IsNullOrEmpty(tournamentId)) || !(TournamentUtils.Current.HasValue && TournamentUtils.GetDateTimeOfResults(tournamentId) >= TournamentUtils.Current.Value))
 		{
-			telleRelId = TournamentUtils.GetPresentTournamentId();
+			tournamentId = TournamentUtils.GetPresentTournamentId();
 			return false;
 		}
 		streakBonus = ObscuredPrefs.GetInt("tournamentstreakBonus", 0);
@@ -749,7 +749,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 			//doesn't really load anything, just loads the one time progress you made last game before cashing in.
 			//the more vital elements are linked to the play button.
 		} else if (modeName == "tournament") {
-			if (tryLoadTelleRelState())
+			if (tryLoadTournamentState())
 			{
 				stateExists = 1;
 			}
@@ -1374,7 +1374,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 		haventUpdatedHandCheck = false;
 	}
 
-	public void gotoTelleRel()
+	public void gotoTournament()
 	{
 		modeName = "tournament";
 		tryAgainTarget = new Action (moveCameraUp);
@@ -1390,7 +1390,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 		}
 
 		if (!loadState ()) {
-			moveCameraDown (newGameTelleRel);
+			moveCameraDown (newGameTournament);
 		}
 		else {
 			moveCameraDown (null);
@@ -1720,12 +1720,12 @@ public class SiegeManager : Singleton<SiegeManager> {
 		paused = false;
 	}
 
-	public void newGameTelleRel() {
+	public void newGameTournament() {
 		if (modeName == "tournament" && score < 100) {
-			adHandler.insertRechargable(startGameTelleRel);
+			adHandler.insertRechargable(startGameTournament);
 		}
 		else {
-			adHandler.insert(startGameTelleRel);
+			adHandler.insert(startGameTournament);
 		}
 	}
 
@@ -1738,10 +1738,10 @@ public class SiegeManager : Singleton<SiegeManager> {
 		}
 	}
 
-	public void startGameTelleRel() {
+	public void startGameTournament() {
 		modeName = "tournament";
 		scoringHand.cribbageMode = false;
-		telleRelId = TournamentUtils.GetNextAvailableTournamentId(false);
+		tournamentId = TournamentUtils.GetNextAvailableTournamentId(false);
 		dealGame();
 		setupGameDefaults();
 		totalGamesStarted++;
@@ -2199,7 +2199,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 
 		if (modeName == "tournament")
 		{
-			TelleRel.Scripts.LocalHighscoreData.LocalHighscoreListManager.Instance.submitScore(score, "!", modeName, telleRelId);
+			Tournament.Scripts.LocalHighscoreData.LocalHighscoreListManager.Instance.submitScore(score, "!", modeName, tournamentId);
 			ObscuredPrefs.DeleteKey("tournamentseedName");
 		}
 
@@ -2540,7 +2540,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 		switch(modeName)
 		{
 		case "tournament":
-			Deck.Shuffle (TournamentUtils.GetTournamentSeed(telleRelId));
+			Deck.Shuffle (TournamentUtils.GetTournamentSeed(tournamentId));
 			break;
 		case doubleSeededModeName:
 		case singleSeededModeName:
@@ -2709,10 +2709,10 @@ public class SiegeManager : Singleton<SiegeManager> {
 			saveState ();
 		}
 
-		if (!string.IsNullOrEmpty(telleRelId))
+		if (!string.IsNullOrEmpty(tournamentId))
 		{
-			StartCoroutine(DisplayTournamentPanel(0.6f, telleRelId));
-			telleRelId = string.Empty;
+			StartCoroutine(DisplayTournamentPanel(0.6f, tournamentId));
+			tournamentId = string.Empty;
 		}
 
 		pauseMenuManager.hideComplete ();
@@ -2733,7 +2733,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 				ServerSettingsManager.Instance.getBool("autoShowCurrentResultsInInsta", true) && !ObscuredPrefs.HasKey("tournamentseedName"))
 			{
 				NotificationsManager.Instance.DisplayHighscore("tournament", seedName,
-					TournamentUtils.GetDisplayName(seedName), false, TelleRel.Scripts.LocalHighscoreData.iOS.DownloadType.Online, false, false);
+					TournamentUtils.GetDisplayName(seedName), false, Tournament.Scripts.LocalHighscoreData.iOS.DownloadType.Online, false, false);
 			}
 		}
 	}

@@ -1,7 +1,7 @@
 using TMPro;
 using UnityEngine;
 using Library.Scripts.Utils;
-using TelleRel.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData;
 using PridaLia;
 
 namespace Library.Scripts.UI

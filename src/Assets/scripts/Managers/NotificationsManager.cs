@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using PridaLia;
 using GooglePlayGames;
-using TelleRel.Scripts.LocalHighscoreData;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using Library.Scripts.UI;
 using Library.Scripts.UI.Displays;
 using Library.Scripts.UI.TournamentsCompletePanel;
@@ -196,7 +196,7 @@ namespace Library.Scripts.Managers
       collectFinishedTournamentsCoroutine = StartCoroutine(CollectFinishedTournamentsCoroutine());
     }
 
-    // Checks through TelleRel's system of getting the results via the highscore class.
+    // Checks through Tournament's system of getting the results via the highscore class.
     private IEnumerator CollectFinishedTournamentsCoroutine()
     {
       var info = new TournamentsCompleteInfo();
@@ -224,7 +224,7 @@ namespace Library.Scripts.Managers
 
               foreach(var leaderboard in SingletonScriptableObject<GameMechanicsController>.instance.tournamentLeaderboards)
               {
-                coroutines.Add(StartCoroutine(highscoreManager.GetLeaderboardCoroutine("TELLEREL_" + seed + "_" + leaderboard, results =>
+                coroutines.Add(StartCoroutine(highscoreManager.GetLeaderboardCoroutine("TOURNAMENT_" + seed + "_" + leaderboard, results =>
                   {
                   if(results.Success)
                   {
@@ -374,9 +374,9 @@ namespace Library.Scripts.Managers
       {
         if(info.tournamentResults.Count > 0)
         {
-          TelleRelsManager.gold += info.gold;
-          TelleRelsManager.silver += info.silver;
-          TelleRelsManager.bronze += info.bronze;
+          TournamentsManager.gold += info.gold;
+          TournamentsManager.silver += info.silver;
+          TournamentsManager.bronze += info.bronze;
 
           foreach(var result in info.tournamentResults)
           {
@@ -424,9 +424,9 @@ namespace Library.Scripts.Managers
       // Were trying again and they wanted it? Awesome, set it up.
       if(allow)
       {
-        TelleRelsManager.allowedGameCenterLogin = true;
-        TelleRelsManager.Instance.gameCenterAuthFinished += GameCenterManager_OnAuthFinished;
-        PlayGamesPlatform.Instance.Authenticate(TelleRelsManager.Instance.gameCenterAuthFinished);
+        TournamentsManager.allowedGameCenterLogin = true;
+        TournamentsManager.Instance.gameCenterAuthFinished += GameCenterManager_OnAuthFinished;
+        PlayGamesPlatform.Instance.Authenticate(TournamentsManager.Instance.gameCenterAuthFinished);
       }
     }
 
@@ -441,9 +441,9 @@ namespace Library.Scripts.Managers
       {
         SiegeManager.Instance.disableGamecenterButtons();
       }
-      TelleRelsManager.Instance.gameCenterAuthFinished -= GameCenterManager_OnAuthFinished;
+      TournamentsManager.Instance.gameCenterAuthFinished -= GameCenterManager_OnAuthFinished;
 
-      TelleRelsManager.allowedGameCenterLogin = true;
+      TournamentsManager.allowedGameCenterLogin = true;
     }
 
     public void CreateNotification(string tournamentId)

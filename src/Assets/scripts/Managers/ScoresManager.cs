@@ -5,7 +5,7 @@ using SA.iOS.GameKit;
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 
 namespace Library.Scripts.Managers
 {
@@ -23,13 +23,13 @@ namespace Library.Scripts.Managers
     protected override void Awake()
     {
       base.Awake();
-      TelleRelsManager.Instance.gameCenterAuthFinished += GameCenterManager_OnAuthFinished;
+      TournamentsManager.Instance.gameCenterAuthFinished += GameCenterManager_OnAuthFinished;
     }
 
     protected override void OnDestroy()
     {
       base.OnDestroy();
-      TelleRelsManager.Instance.gameCenterAuthFinished -= GameCenterManager_OnAuthFinished;
+      TournamentsManager.Instance.gameCenterAuthFinished -= GameCenterManager_OnAuthFinished;
       EventPrefs.RemoveListener("tournament.Gold", MedalCountChanged);
       EventPrefs.RemoveListener("tournament.Silver", MedalCountChanged);
       EventPrefs.RemoveListener("tournament.Bronze", MedalCountChanged);
@@ -78,7 +78,7 @@ namespace Library.Scripts.Managers
       }
 
       medalCountChanged = false;
-      SubmitScore(CombinedTournament, TelleRelsManager.combinedScore);
+      SubmitScore(CombinedTournament, TournamentsManager.combinedScore);
     }
 
     private void MedalCountChanged(string id)

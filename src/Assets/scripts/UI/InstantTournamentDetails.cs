@@ -1,13 +1,13 @@
 using System;
 using PridaLia;
-using TelleRel.Scripts.LocalHighscoreData;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using Library.Scripts.Managers;
 using Library.Scripts.Utils;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static TelleRel.Scripts.LocalHighscoreData.LocalHighscoreListManager;
+using static Tournament.Scripts.LocalHighscoreData.LocalHighscoreListManager;
 
 namespace Library.Scripts.UI
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Library.Scripts.Managers;
-using TelleRel.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData;
 
 namespace Library.Scripts.Utils
 {
@@ -145,8 +145,8 @@ namespace Library.Scripts.Utils
 
         public static string GetMedalsDisplayText(string format, bool border)
         {
-            return GetMedalsDisplayText(string.Format(format, TelleRelsManager.gold),
-                string.Format(format, TelleRelsManager.silver), string.Format(format, TelleRelsManager.bronze), border);
+            return GetMedalsDisplayText(string.Format(format, TournamentsManager.gold),
+                string.Format(format, TournamentsManager.silver), string.Format(format, TournamentsManager.bronze), border);
         }
 
         public static string GetMedalDisplayText(MedalType medal, string format, bool border)
@@ -154,11 +154,11 @@ namespace Library.Scripts.Utils
             switch (medal)
             {
                 case MedalType.Gold:
-                    return Medal(1, border) + string.Format(format, TelleRelsManager.gold);
+                    return Medal(1, border) + string.Format(format, TournamentsManager.gold);
                 case MedalType.Silver:
-                    return Medal(2, border) + string.Format(format, TelleRelsManager.silver);
+                    return Medal(2, border) + string.Format(format, TournamentsManager.silver);
                 case MedalType.Bronze:
-                    return Medal(3, border) + string.Format(format, TelleRelsManager.bronze);
+                    return Medal(3, border) + string.Format(format, TournamentsManager.bronze);
                 default:
                     return GetMedalsDisplayText(format, border);
             }

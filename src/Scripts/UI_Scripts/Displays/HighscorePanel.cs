@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using PridaLia;
-using TelleRel.Scripts.LocalHighscoreData;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using Library.Scripts.Utils;
 using TMPro;
 using UnityEngine;

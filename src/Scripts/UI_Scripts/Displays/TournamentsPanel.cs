@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using PridaLia;
-using TelleRel.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData;
 using Library.Scripts.Managers;
 using Library.Scripts.Utils;
 using UnityEngine;
@@ -131,7 +131,7 @@ namespace Library.Scripts.UI.Displays
         public void PlayTournament()
         {
             Singleton<NotificationsManager>.Instance.DoActionIfLoggedInToGameCenter(
-                Singleton<SiegeManager>.Instance.gotoTelleRel,
+                Singleton<SiegeManager>.Instance.gotoTournament,
                 () =>
                 {
                     visible = true;

@@ -313,18 +313,18 @@ public class iCloudHandler : MonoBehaviour
 				}
 				case "Gold":
 				{
-					ISN_NSUbiquitousKeyValueStore.SetInt("Gold", TelleRelsManager.gold);
+					ISN_NSUbiquitousKeyValueStore.SetInt("Gold", TournamentsManager.gold);
 					break;
 				}
 				
 				case "Silver":
 				{
-					ISN_NSUbiquitousKeyValueStore.SetInt("Silver", TelleRelsManager.silver);
+					ISN_NSUbiquitousKeyValueStore.SetInt("Silver", TournamentsManager.silver);
 					break;
 				}
 				case "Bronze":
 				{
-					ISN_NSUbiquitousKeyValueStore.SetInt("Bronze", TelleRelsManager.bronze);
+					ISN_NSUbiquitousKeyValueStore.SetInt("Bronze", TournamentsManager.bronze);
 					break;
 				}
 			}
@@ -392,26 +392,26 @@ public class iCloudHandler : MonoBehaviour
 				}
 				case "Gold":
 				{
-					if(data.IntValue > TelleRelsManager.gold)
+					if(data.IntValue > TournamentsManager.gold)
 					{
-						TelleRelsManager.gold = data.IntValue;
+						TournamentsManager.gold = data.IntValue;
 					}
 					break;
 				}
 				
 				case "Silver":
 				{
-					if(data.IntValue > TelleRelsManager.silver)
+					if(data.IntValue > TournamentsManager.silver)
 					{
-						TelleRelsManager.silver = data.IntValue;
+						TournamentsManager.silver = data.IntValue;
 					}
 					break;
 				}
 				case "Bronze":
 				{
-					if(data.IntValue > TelleRelsManager.bronze)
+					if(data.IntValue > TournamentsManager.bronze)
 					{
-						TelleRelsManager.bronze = data.IntValue;
+						TournamentsManager.bronze = data.IntValue;
 					}
 					break;
 				}

@@ -1,6 +1,6 @@
 using System;
 
-namespace TelleRel.Scripts.LambdaFunctions {
+namespace Tournament.Scripts.LambdaFunctions {
 	public class LeaderboardsManagerException : Exception
 	{
 		public LeaderboardsManagerException(string message) : base(message)

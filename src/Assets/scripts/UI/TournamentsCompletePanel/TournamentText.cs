@@ -1,5 +1,5 @@
 using PridaLia;
-using TelleRel.Scripts.LocalHighscoreData;
+using Tournament.Scripts.LocalHighscoreData;
 using Library.Scripts.Utils;
 using TMPro;
 using UnityEngine;
@@ -9,7 +9,7 @@ using static CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs;
 namespace Library.Scripts.UI.TournamentsCompletePanel
 {
     using Button = UnityEngine.UI.Button;
-    public class TelleRelText : MonoBehaviour
+    public class TournamentText : MonoBehaviour
     {
 #pragma warning disable 0414
         public const int buyInCost = 0;

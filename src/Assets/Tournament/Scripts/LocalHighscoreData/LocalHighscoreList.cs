@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using PridaLia;
 using UnityEngine;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 
-namespace TelleRel.Scripts.LocalHighscoreData
+namespace Tournament.Scripts.LocalHighscoreData
 {
     [Serializable]
     public class LocalHighscoreList

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Library.Scripts.Managers
 {
-    public class TelleRelsManager : Singleton<TelleRelsManager>
+    public class TournamentsManager : Singleton<TournamentsManager>
     {
         public const string id = "tournament";
         public const string goldId = id + ".Gold";

@@ -7,7 +7,7 @@ using Library.Scripts.Managers;
 using Debug = UnityEngine.Debug;
 using GooglePlayGames;
 
-namespace TelleRel.Scripts.LocalHighscoreData.iOS
+namespace Tournament.Scripts.LocalHighscoreData.iOS
 {
     public class GamecenterHandler : Singleton<GamecenterHandler>
     {
@@ -419,7 +419,7 @@ namespace TelleRel.Scripts.LocalHighscoreData.iOS
 
         private void Start()
         {
-            TelleRelsManager.Instance.gameCenterAuthFinished += OnAuthFinished;
+            TournamentsManager.Instance.gameCenterAuthFinished += OnAuthFinished;
         }
 
         private void Update()

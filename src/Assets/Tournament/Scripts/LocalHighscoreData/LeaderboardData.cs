@@ -13,10 +13,10 @@ using Amazon.DynamoDBv2.Model;
 using Amazon.SimpleNotificationService;
 using Amazon.SimpleNotificationService.Model;
 using System.Net;
-using TelleRel.Scripts.LambdaFunctions;
+using Tournament.Scripts.LambdaFunctions;
 using ThirdParty.Json.LitJson;
 
-namespace TelleRel.Scripts.LocalHighscoreData {
+namespace Tournament.Scripts.LocalHighscoreData {
 
 
 

@@ -1,4 +1,4 @@
-namespace TelleRel.Scripts.LocalHighscoreData
+namespace Tournament.Scripts.LocalHighscoreData
 {
     public class LeaderboardRecord
     {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using PridaLia;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-namespace TelleRel.Scripts.LocalHighscoreData
+namespace Tournament.Scripts.LocalHighscoreData
 {
     public class LocalHighscoreListManager : Singleton<LocalHighscoreListManager>, IScoreValidatorClass
     {
@@ -157,7 +157,7 @@ namespace TelleRel.Scripts.LocalHighscoreData
             }
         }
 
-        // leaderboardId is "TELLEREL_<seed>_<family>"; the records are kept in the local list.
+        // leaderboardId is "TOURNAMENT_<seed>_<family>"; the records are kept in the local list.
         public IEnumerator GetLeaderboardCoroutine(string leaderboardId, GetLeaderboardCallback cb)
         {
             string[] parts = leaderboardId.Split(new char[] { '_' }, 3);

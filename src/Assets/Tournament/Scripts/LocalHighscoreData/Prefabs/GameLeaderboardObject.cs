@@ -1,9 +1,9 @@
 using UnityEngine;
 using PridaLia;
-using TelleRel.Scripts.LocalHighscoreData.iOS;
+using Tournament.Scripts.LocalHighscoreData.iOS;
 using TMPro;
 
-namespace TelleRel.Scripts.LocalHighscoreData.Prefabs
+namespace Tournament.Scripts.LocalHighscoreData.Prefabs
 {
     public class GameLeaderboardObject : MonoBehaviour
     {

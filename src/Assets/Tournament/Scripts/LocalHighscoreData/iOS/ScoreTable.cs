@@ -2,7 +2,7 @@ using System;
 using PridaLia;
 using UnityEngine;
 
-namespace TelleRel.Scripts.LocalHighscoreData.iOS
+namespace Tournament.Scripts.LocalHighscoreData.iOS
 {
     [Serializable]
     public class ScoreTable

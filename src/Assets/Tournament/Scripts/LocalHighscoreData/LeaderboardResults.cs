@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace TelleRel.Scripts.LocalHighscoreData
+namespace Tournament.Scripts.LocalHighscoreData
 {
     public class LeaderboardResults
     {

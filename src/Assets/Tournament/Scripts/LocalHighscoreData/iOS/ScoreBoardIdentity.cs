@@ -1,6 +1,6 @@
 using System;
 
-namespace TelleRel.Scripts.LocalHighscoreData.iOS
+namespace Tournament.Scripts.LocalHighscoreData.iOS
 {
     [Serializable]
     public class ScoreBoardIdentity

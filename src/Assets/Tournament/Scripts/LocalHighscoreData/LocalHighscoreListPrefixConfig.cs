@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace TelleRel.Scripts.LocalHighscoreData
+namespace Tournament.Scripts.LocalHighscoreData
 {
     [Serializable]
     public class LocalHighscoreListPrefixConfig

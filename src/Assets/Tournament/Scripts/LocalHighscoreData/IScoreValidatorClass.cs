@@ -1,4 +1,4 @@
-namespace TelleRel.Scripts.LocalHighscoreData
+namespace Tournament.Scripts.LocalHighscoreData
 {
     // Told by the LeaderboardsManager when the cloud has accepted a score.
     public interface IScoreValidatorClass

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace TelleRel.Scripts.LocalHighscoreData
+namespace Tournament.Scripts.LocalHighscoreData
 {
     [Serializable]
     public class LocalHighscoreListGroup

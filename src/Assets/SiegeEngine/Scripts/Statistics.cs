@@ -5,7 +5,6 @@ using tk2dRuntime.TileMap;
 
 using System;
 
-using Zalmevel;
 
 using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;

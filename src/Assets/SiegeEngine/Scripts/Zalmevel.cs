@@ -1,4 +1,0 @@
-// Statistics.cs imports it and uses nothing from it.
-namespace Zalmevel
-{
-}

@@ -246,7 +246,7 @@ public class Statistics : MonoBehaviour
 				if (rank > 0)
 				{
 					string difference = "";
-					int previousRank = (int)ObscuredPrefs.GetInt("Score_LastGCRank_" + modeName, -1);
+					int previousRank = ObscuredPrefs.GetInt("Score_LastGCRank_" + modeName, -1);
 					int differenceValue = rank - previousRank;
 					if (differenceValue > 0)
 					{
@@ -258,14 +258,14 @@ public class Statistics : MonoBehaviour
 					}
 
 
-					ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, (int)rank);
+					ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, rank);
 					ObscuredPrefs.Save();
 					tx_score_rank.text = "";
 				}
 				else
 				{
 					tx_score_rank.text = "";
-					ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, (int)rank);
+					ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, rank);
 					ObscuredPrefs.Save();
 				}
 			}
@@ -274,7 +274,7 @@ public class Statistics : MonoBehaviour
 				if (rank > 0)
 				{
 					string difference = "";
-					int previousRank = (int)ObscuredPrefs.GetInt("Time_LastGCRank_" + modeName, -1);
+					int previousRank = ObscuredPrefs.GetInt("Time_LastGCRank_" + modeName, -1);
 					int differenceValue = rank - previousRank;
 					if (differenceValue > 0)
 					{
@@ -286,14 +286,14 @@ public class Statistics : MonoBehaviour
 					}
 
 
-					ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, (int)rank);
+					ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, rank);
 					ObscuredPrefs.Save();
 					tx_time_rank.text = "";
 				}
 				else
 				{
 					tx_time_rank.text = "";
-					ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, (int)rank);
+					ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, rank);
 					ObscuredPrefs.Save();
 				}
 			}
@@ -302,7 +302,7 @@ public class Statistics : MonoBehaviour
 				if (rank > 0)
 				{
 					string difference = "";
-					int previousRank = (int)ObscuredPrefs.GetInt("Clears_LastGCRank_" + modeName, -1);
+					int previousRank = ObscuredPrefs.GetInt("Clears_LastGCRank_" + modeName, -1);
 					int differenceValue = rank - previousRank;
 					if (differenceValue > 0)
 					{
@@ -314,14 +314,14 @@ public class Statistics : MonoBehaviour
 					}
 
 
-					ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, (int)rank);
+					ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, rank);
 					ObscuredPrefs.Save();
 					tx_clears_rank.text = "";
 				}
 				else
 				{
 					tx_clears_rank.text = "";
-					ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, (int)rank);
+					ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, rank);
 					ObscuredPrefs.Save();
 				}
 			}
@@ -338,21 +338,21 @@ public class Statistics : MonoBehaviour
 
 		Debug.Log("[Zalmevel] Leaderboard " + manager.getLeaderboardNameFromID(myScore?.leaderboardID) + "  " + myScore?.leaderboardID + " rank: " + myScore?.rank + " : " + myScore?.formattedValue);
 
-		int newRank = myScore != null ? (int)myScore.rank : 0;
+		int newRank = myScore != null ? myScore.rank : 0;
 		string leaderboardNameFromID = manager.getLeaderboardNameFromID(data.Id);
 		//We're keeping track of the GC rank internally, too.
 		if (leaderboardNameFromID.Contains("Score"))
 		{
 			if (newRank > 0 && newRank < 100)
 			{
-				int previousRank = (int)ObscuredPrefs.GetInt("Score_LastGCRank_" + modeName, 0);
+				int previousRank = ObscuredPrefs.GetInt("Score_LastGCRank_" + modeName, 0);
 
-				ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, (int)newRank);
+				ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, newRank);
 				ObscuredPrefs.Save();
 			}
 			else
 			{
-				ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, (int)newRank);
+				ObscuredPrefs.SetInt("Score_LastGCRank_" + modeName, newRank);
 				ObscuredPrefs.Save();
 			}
 		}
@@ -360,14 +360,14 @@ public class Statistics : MonoBehaviour
 		{
 			if (newRank > 0 && newRank < 100)
 			{
-				int previousRank = (int)ObscuredPrefs.GetInt("Time_LastGCRank_" + modeName, 0);
+				int previousRank = ObscuredPrefs.GetInt("Time_LastGCRank_" + modeName, 0);
 
-				ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, (int)newRank);
+				ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, newRank);
 				ObscuredPrefs.Save();
 			}
 			else
 			{
-				ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, (int)newRank);
+				ObscuredPrefs.SetInt("Time_LastGCRank_" + modeName, newRank);
 				ObscuredPrefs.Save();
 			}
 		}
@@ -376,14 +376,14 @@ public class Statistics : MonoBehaviour
 			if (newRank > 0 && newRank < 100)
 			{
 				string difference = "";
-				int previousRank = (int)ObscuredPrefs.GetInt("Clears_LastGCRank_" + modeName, 0);
+				int previousRank = ObscuredPrefs.GetInt("Clears_LastGCRank_" + modeName, 0);
 
-				ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, (int)newRank);
+				ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, newRank);
 				ObscuredPrefs.Save();
 			}
 			else
 			{
-				ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, (int)newRank);
+				ObscuredPrefs.SetInt("Clears_LastGCRank_" + modeName, newRank);
 				ObscuredPrefs.Save();
 			}
 		}

@@ -41,8 +41,8 @@ public class Statistics : MonoBehaviour
 		SiegeManager.onLoadScoresSuccess += onLoadScoresSuccess;
 		SiegeManager.onLoadScoresFailure += onLoadScoresFailure;
 
-		bool isChanging = modeName == "vegas" || modeName == "grit";
-		if (!isChanging)
+		bool isVegasOrGrit = modeName == "vegas" || modeName == "grit";
+		if (!isVegasOrGrit)
 		{
 			int highscore = ObscuredPrefs.GetInt("highscore_" + modeName);
 			tx_score.text = highscore + "";
@@ -157,8 +157,8 @@ public class Statistics : MonoBehaviour
 				tx_score_rank.text = "";
 			}
 
-			int bestTime = ObscuredPrefs.GetInt("biggestWin_" + modeName, 0);
-			tx_time.text = "$" + bestTime.ToCommaString();
+			int biggestWin = ObscuredPrefs.GetInt("biggestWin_" + modeName, 0);
+			tx_time.text = "$" + biggestWin.ToCommaString();
 
 			if (!PlayGamesPlatform.Instance.IsAuthenticated())
 			{
@@ -402,17 +402,17 @@ public class Statistics : MonoBehaviour
 			return "th";
 		}
 
-		int comingNum;
+		int lastDigit;
 		if (num < 10)
-			comingNum = num;
+			lastDigit = num;
 		else
-			comingNum = num - (Mathf.FloorToInt(num / 10) * 10);
+			lastDigit = num - (Mathf.FloorToInt(num / 10) * 10);
 
-		if (comingNum == 1)
+		if (lastDigit == 1)
 			return "st";
-		if (comingNum == 2)
+		if (lastDigit == 2)
 			return "nd";
-		if (comingNum == 3)
+		if (lastDigit == 3)
 			return "rd";
 
 		return "th";

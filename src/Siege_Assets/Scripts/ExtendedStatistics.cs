@@ -27,9 +27,9 @@ public class ExtendedStatistics : MonoBehaviour {
         fx_hide = Resources.Load("sounds/deal3") as AudioClip;
 		int width = Screen.width;
     	int height = Screen.height;
-    	float minSiege = Mathf.Min(width, height);
-    	float maxSiege = Mathf.Max(width, height);
-    	float ratio = maxSiege / minSiege;
+    	float minSide = Mathf.Min(width, height);
+    	float maxSide = Mathf.Max(width, height);
+    	float ratio = maxSide / minSide;
     	int tryRatio = Mathf.FloorToInt(ratio * 10.0f); //3:2 will be 15, 16:9 will be 17, 4:3 will be 13
     	
     	isTallPhone = false;

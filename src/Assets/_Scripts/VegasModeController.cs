@@ -719,37 +719,37 @@ public class VegasModeController : MonoBehaviour
 		for(int i = 0; i < wagerInfo.Length; i++)
 		{
 			wagerInfo[i].animationDelay = i * 0.03f;
-			int boardSize = 2 - Mathf.FloorToInt(i/3);
+			int row = 2 - Mathf.FloorToInt(i/3);
 
-			if(rowClearBonus[currentWagerLevel, boardSize] >= 0)
+			if(rowClearBonus[currentWagerLevel, row] >= 0)
 			{
-				if(rowClearBonus[currentWagerLevel, boardSize] > 1)
+				if(rowClearBonus[currentWagerLevel, row] > 1)
 				{
-					wagerInfo[i].swapText("+<#FCCD32>" + ((float)rowClearBonus[currentWagerLevel, boardSize]).ToCommaStringDecimal());
+					wagerInfo[i].swapText("+<#FCCD32>" + ((float)rowClearBonus[currentWagerLevel, row]).ToCommaStringDecimal());
 				}
-				else if(rowClearBonus[currentWagerLevel, boardSize] > 0)
+				else if(rowClearBonus[currentWagerLevel, row] > 0)
 				{
-					wagerInfo[i].swapText("+<#94B77B>" + ((float)rowClearBonus[currentWagerLevel, boardSize]).ToCommaStringDecimal());
+					wagerInfo[i].swapText("+<#94B77B>" + ((float)rowClearBonus[currentWagerLevel, row]).ToCommaStringDecimal());
 				}
 				else
 				{
-					wagerInfo[i].swapText("+<#BE3A46>" + ((float)rowClearBonus[currentWagerLevel, boardSize]).ToCommaStringDecimal());
+					wagerInfo[i].swapText("+<#BE3A46>" + ((float)rowClearBonus[currentWagerLevel, row]).ToCommaStringDecimal());
 				}
 				
 			}
 			else
 			{
-				if(rowClearBonus[currentWagerLevel, boardSize] > 1)
+				if(rowClearBonus[currentWagerLevel, row] > 1)
 				{
-					wagerInfo[i].swapText("-<#FCCD32>" + ((float)rowClearBonus[currentWagerLevel, boardSize] * -1).ToCommaStringDecimal());
+					wagerInfo[i].swapText("-<#FCCD32>" + ((float)rowClearBonus[currentWagerLevel, row] * -1).ToCommaStringDecimal());
 				}
-				else if(rowClearBonus[currentWagerLevel, boardSize] > 0)
+				else if(rowClearBonus[currentWagerLevel, row] > 0)
 				{
-					wagerInfo[i].swapText("-<#94B77B>" + ((float)rowClearBonus[currentWagerLevel, boardSize] * -1).ToCommaStringDecimal());
+					wagerInfo[i].swapText("-<#94B77B>" + ((float)rowClearBonus[currentWagerLevel, row] * -1).ToCommaStringDecimal());
 				}
 				else
 				{
-					wagerInfo[i].swapText("-<#BE3A46>" + ((float)rowClearBonus[currentWagerLevel, boardSize] * -1).ToCommaStringDecimal());
+					wagerInfo[i].swapText("-<#BE3A46>" + ((float)rowClearBonus[currentWagerLevel, row] * -1).ToCommaStringDecimal());
 				}
 				
 			}

@@ -51,8 +51,7 @@ namespace SageSolitaire.Tests
         }
     }
 
-    // Consent and analytics, the cloud leaderboard, Google Play, iCloud, ads and server settings (J03, J25, J28, J29,
-    // J33, J34, J35).
+    // Consent and analytics, the cloud leaderboard, Google Play, iCloud, ads and server settings.
     public class ServicesTests : IDisposable
     {
         static readonly TextWriter stderr = Console.Error;

@@ -9,7 +9,7 @@ using Xunit;
 namespace SageSolitaire.Tests
 {
     // The table: the intro, the single, double and Fifteens deals, hands, cash in, trash, pile bonuses, hint and trash
-    // peek, the end of a game with its records, pause, and save and resume (J01, J02, J05-J14).
+    // peek, the end of a game with its records, pause, and save and resume.
     public class TableTests
     {
         static Game Install(bool tips = false, int seed = 1) => Game.Returning(tips ? "Cards" : Game.TableTips, seed);

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace SageSolitaire.Tests
 {
-    // Insta tournaments: play, the tournaments and highscore panels, finished tournaments and medals (J21-J24).
+    // Insta tournaments: play, the tournaments and highscore panels, finished tournaments and medals.
     public class TournamentTests : IDisposable
     {
         internal const string Daily = "autoShowCurrentResultsInInsta=1\ntournamentLengthSeconds=86400\n";

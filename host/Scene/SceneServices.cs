@@ -65,7 +65,7 @@ namespace SageHost
             Tournaments = BuildTournaments();
         }
 
-        // Called by the lead after BuildCore (and before the scene wakes): the parts that hang on the core.
+        // Called by Build after BuildCore (and before the scene wakes): the parts that hang on the core.
         static void WireServices()
         {
             Set(Manager, "m_tournamentsPanel", Tournaments);

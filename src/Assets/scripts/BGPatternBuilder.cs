@@ -29,7 +29,7 @@ public class BGPatternBuilder : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		curPattern = nightMode ? (int)ObscuredPrefs.GetInt("bgPatternNight", 2) : (int)ObscuredPrefs.GetInt("bgPattern", 1);
+		curPattern = nightMode ? ObscuredPrefs.GetInt("bgPatternNight", 2) : ObscuredPrefs.GetInt("bgPattern", 1);
 		setPattern (curPattern);
 	}
 
@@ -149,11 +149,11 @@ public class BGPatternBuilder : MonoBehaviour
 		this.nightMode = nightMode;
 		if (nightMode)
 		{
-			curPattern = (int)ObscuredPrefs.GetInt ("bgPatternNight", 2);
+			curPattern = ObscuredPrefs.GetInt ("bgPatternNight", 2);
 		}
 		else
 		{
-			curPattern = (int)ObscuredPrefs.GetInt ("bgPattern", 1);
+			curPattern = ObscuredPrefs.GetInt ("bgPattern", 1);
 		}
 		setPattern (curPattern);
 	}

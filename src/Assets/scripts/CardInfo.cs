@@ -238,9 +238,7 @@ public class CardInfo : InputEventHandler
 			diff.x -= pointerInfo.position.x;
 			diff.y -= pointerInfo.position.y;
 
-             float mag = diff.sqrMagnitude;
-
-            if (mag > noTapDistSq)
+            if (diff.sqrMagnitude > noTapDistSq)
             {
                 drag = true;
             }

@@ -130,8 +130,7 @@ public class HandManager : MonoBehaviour
     public float getDynamicSpacing()
     {
         float cardCount = (float)cards.Count;
-        float dynamicSpacing = ExtensionMethods.RemapClamped(cardCount, 2f, 10f, -1.2f, -1.05f);
-        return dynamicSpacing;
+        return ExtensionMethods.RemapClamped(cardCount, 2f, 10f, -1.2f, -1.05f);
     }
 
     void updateCardPositions()
@@ -574,8 +573,7 @@ public class HandManager : MonoBehaviour
 
                     foreach (CardDef cf in lcd)
                     {
-                        int value = cf.Value;
-                        if (value == minimumValue + i)
+                        if (cf.Value == minimumValue + i)
                         {
                             found = true;
                         }

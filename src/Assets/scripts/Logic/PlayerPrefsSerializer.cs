@@ -41,9 +41,7 @@ public class PlayerPrefsSerializer {
 		}
 
 		MemoryStream newMS = new MemoryStream( Convert.FromBase64String( data ) );
-		T deserializedData = (T)bf.Deserialize( newMS );
-
-		return deserializedData;
+		return (T)bf.Deserialize( newMS );
 	}
 	
 	public static string EncodeToString( object serializableObject ) {
@@ -55,9 +53,7 @@ public class PlayerPrefsSerializer {
 	public static object LoadFromData<T>( string data ) 
 	{
 		MemoryStream newMS = new MemoryStream( Convert.FromBase64String( data ) );
-		T deserializedData = (T)bf.Deserialize( newMS );
-		
-		return deserializedData;
+		return (T)bf.Deserialize( newMS );
 	}
 	
 	public static byte[] EncodeToBytes( object serializableObject ) {
@@ -67,8 +63,6 @@ public class PlayerPrefsSerializer {
 	}
 	
 	public static object LoadFromMemoryStream<T>( MemoryStream dataStream ) {
-		T deserializedData = (T)bf.Deserialize( dataStream );		
-		
-		return deserializedData;
+		return (T)bf.Deserialize( dataStream );
 	}
 }

@@ -210,8 +210,7 @@ namespace Library.Scripts.Managers
 
         foreach(var pair in listCopy)
         {
-          var name = pair.Key;
-          var seed = name.Split(' ')[0];
+          var seed = pair.Key.Split(' ')[0];
 
           // Only get ones that are finished.
           if(h.Count >= 4 && h.ContainsKey(seed) && !alreadyCheckedTournaments.Contains(seed))

@@ -727,7 +727,7 @@ public class HandManager : MonoBehaviour
                 }
             }
 
-            if ((int)curHandQuality < 4 && cribbageScore == 15)
+            if (curHandQuality < HandQuality.Fifteen && cribbageScore == 15)
                 curHandQuality = HandQuality.Fifteen;
         }
 

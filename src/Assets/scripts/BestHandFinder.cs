@@ -99,13 +99,13 @@ public class BestHandFinder
                 }
             }
 
-            bool shouldEnd = false;
+            bool advanced = false;
             int increment = 1;
             for (int i = handIndicies.Length - 1; i >= 0; i--)
             {
                 if (handIndicies[i] < (9 - increment))
                 {
-                    shouldEnd = true;
+                    advanced = true;
                     handIndicies[i]++;
                     int nextIndexAddition = 1;
                     for (int j = (i + 1); j < handIndicies.Length; j++)
@@ -118,7 +118,7 @@ public class BestHandFinder
                 increment++;
             }
 
-            solving = shouldEnd;
+            solving = advanced;
         }
     }
 }

@@ -232,19 +232,19 @@ namespace Library.Scripts.Managers
                     if(highscoreManager.groups != null && highscoreManager.groups.ContainsKey(family))
                     {
                       var tournamentGroup = highscoreManager.groups["tournament"];
-                      var localPlayerId = tournamentGroup.getBestScoreForName(LocalHighscoreListManager.serviceAlias, seed);
+                      var localBestScore = tournamentGroup.getBestScoreForName(LocalHighscoreListManager.serviceAlias, seed);
 
-                      if(localPlayerId >= 0)
+                      if(localBestScore >= 0)
                       {
-                        localPlayerScore = localPlayerId;
+                        localPlayerScore = localBestScore;
                       }
                       else
                       {
-                        localPlayerId = tournamentGroup.getBestScoreForName(LocalHighscoreListManager.CURRENT_LOCAL_USER, seed);
+                        localBestScore = tournamentGroup.getBestScoreForName(LocalHighscoreListManager.CURRENT_LOCAL_USER, seed);
 
-                        if(localPlayerId >= 0)
+                        if(localBestScore >= 0)
                         {
-                          localPlayerScore = localPlayerId;
+                          localPlayerScore = localBestScore;
                         }
                       }
                     }

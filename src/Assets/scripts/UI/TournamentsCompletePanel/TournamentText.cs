@@ -71,7 +71,7 @@ namespace Library.Scripts.UI.TournamentsCompletePanel
                 return;
 
             // no internet first play
-            if (InternetAvailableFirstPlay())
+            if (NoInternetFirstPlay())
                 return;
 
             // text
@@ -99,7 +99,7 @@ namespace Library.Scripts.UI.TournamentsCompletePanel
             text.text = newText;
         }
 
-        private bool InternetAvailableFirstPlay()
+        private bool NoInternetFirstPlay()
         {
             if (!TournamentUtils.TournamentAvailable)
             {

@@ -292,8 +292,7 @@ namespace Tournament.Scripts.LocalHighscoreData {
 			}
 
 			WriteDebug("Preparing to publish...");
-			LeaderboardRecord record = new LeaderboardRecord(userId, userName, score, provider);
-			PublishScore(leaderboard, leaderboard_family, record);
+			PublishScore(leaderboard, leaderboard_family, new LeaderboardRecord(userId, userName, score, provider));
 
 
 		}
@@ -399,8 +398,7 @@ namespace Tournament.Scripts.LocalHighscoreData {
 			PublishResponse response = result.Response;
 			WriteDebug("Publisher call completed: " + response.HttpStatusCode.ToString() + " - " + response.MessageId);
 
-			PublishRequest pubReq = result.Request;
-			SendCallBackSuccessfulMessage (pubReq.Message);
+			SendCallBackSuccessfulMessage (result.Request.Message);
 		}
 
 
@@ -477,8 +475,7 @@ namespace Tournament.Scripts.LocalHighscoreData {
 			//Call it again for the next set of topics in the list
 			if (this._lbSaveListToken.Length > 0)
 			{
-				AmazonServiceCallback<ListTopicsRequest,ListTopicsResponse> callback = FinishLoadTopicArns;
-				SNSClient.ListTopicsAsync(new ListTopicsRequest() { NextToken = this._lbSaveListToken }, callback);
+				SNSClient.ListTopicsAsync(new ListTopicsRequest() { NextToken = this._lbSaveListToken }, FinishLoadTopicArns);
 			}
 			else //If the save topic ARN is still empty, there is a problem!
 			{
@@ -853,8 +850,7 @@ namespace Tournament.Scripts.LocalHighscoreData {
 								throw new LeaderboardsManagerException("Query failed due to a data error.", result.Exception);
 							}
 
-							QueryResponse response2 = result.Response;
-							ReadLeaderboards(request, starting_index, records_to_return, current_index, config, friends, response2);
+							ReadLeaderboards(request, starting_index, records_to_return, current_index, config, friends, result.Response);
 						}
 					);
 					return; //Break out because we don't want to write the data out until we've got the list read fully first.

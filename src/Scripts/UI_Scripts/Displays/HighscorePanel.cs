@@ -236,8 +236,7 @@ namespace Library.Scripts.UI.Displays
 
                 foreach (var record in results.Records)
                 {
-                    var currentRecord = (LeaderboardRecord)record;
-                    records.Add(currentRecord);
+                    records.Add((LeaderboardRecord)record);
                 }
 
                 records.Sort((a, b) =>

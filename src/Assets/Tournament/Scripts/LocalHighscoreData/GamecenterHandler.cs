@@ -272,20 +272,17 @@ namespace Tournament.Scripts.LocalHighscoreData.iOS
                     {
                         if (page * pageSize <= i && i < (page * pageSize) + pageSize)
                         {
-                            LeaderboardRecord record = new LeaderboardRecord(score.name, score.name, score.score, score.platform);
-                            tmpList.Add(record);
+                            tmpList.Add(new LeaderboardRecord(score.name, score.name, score.score, score.platform));
                         }
                         i++;
                     }
                 }
 
-                LeaderboardResults callbackResults = new LeaderboardResults(tmpList.Count > 0, "Grabbed local scores", tmpList);
-                callback(callbackResults);
+                callback(new LeaderboardResults(tmpList.Count > 0, "Grabbed local scores", tmpList));
             }
             else
             {
-                LeaderboardResults callbackResults = new LeaderboardResults(false, "No records found", null);
-                callback(callbackResults);
+                callback(new LeaderboardResults(false, "No records found", null));
             }
         }
 

@@ -201,13 +201,11 @@ namespace Tournament.Scripts.LocalHighscoreData
 
                 if (myGroup.higherIsBetter)
                 {
-                    List<LocalHighscore> temp = scores.OrderByDescending(o => o.score).ToList();
-                    scores = temp;
+                    scores = scores.OrderByDescending(o => o.score).ToList();
                 }
                 else
                 {
-                    List<LocalHighscore> temp = scores.OrderBy(o => o.score).ToList();
-                    scores = temp;
+                    scores = scores.OrderBy(o => o.score).ToList();
                 }
 
                 if (scores.Count > myGroup.maxScores && myGroup.maxScores != 0)

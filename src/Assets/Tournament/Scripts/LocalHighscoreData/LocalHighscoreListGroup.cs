@@ -28,8 +28,7 @@ namespace Tournament.Scripts.LocalHighscoreData
         {
             if (!highscoreLists.ContainsKey(seed))
             {
-                LocalHighscoreList hs = new LocalHighscoreList(seed, this);
-                highscoreLists.Add(seed, hs);
+                highscoreLists.Add(seed, new LocalHighscoreList(seed, this));
             }
 
             bool success = highscoreLists[seed].submitScore(score, name, platform);

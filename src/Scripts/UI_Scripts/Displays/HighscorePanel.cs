@@ -139,7 +139,7 @@ namespace Library.Scripts.UI.Displays
             friendsButton.interactable = false;
             ShowLoadingText();
 
-            gamecenterHandler.getLeaderboardInfo(HandleGetLeaderboardCallback, leaderboardName, seed, cache, downloadType, page, 10, friendsOnly);
+            gamecenterHandler.getLeaderboardInfo(HandleGetLeaderboardCallback, leaderboardName, seed, cache, downloadType, page, SCORE_TABLE_SIZE, friendsOnly);
         }
 
         private void UpdateFriendsText()

@@ -84,7 +84,7 @@ namespace Library.Scripts.UI.Displays
                 Destroy(detailsParent.GetChild(i).gameObject);
             }
 
-            var result = true;
+            var noTournaments = true;
 
             if (highscoreManager.groups != null && highscoreManager.groups.ContainsKey("tournament"))
             {
@@ -109,7 +109,7 @@ namespace Library.Scripts.UI.Displays
                         continue;
                     }
 
-                    result = false;
+                    noTournaments = false;
                     var details = Instantiate(prefabTournamentDetails, detailsParent);
                     details.Initialize(kvp.Key);
                 }
@@ -122,7 +122,7 @@ namespace Library.Scripts.UI.Displays
                 tournamentGroup.saveGroup();
             }
 
-            if (result)
+            if (noTournaments)
             {
                 Instantiate(noTournamentsItemPrefab, detailsParent);
             }

@@ -2215,41 +2215,41 @@ public class SiegeManager : Singleton<SiegeManager> {
 			}
 
 			if (modeName == vegasModeName || modeName == gritModeName) {
-				int prezWin = 0;
-				prezWin = Mathf.FloorToInt ((float)score * vegasManager.cashMultiplier);
+				int winnings = 0;
+				winnings = Mathf.FloorToInt ((float)score * vegasManager.cashMultiplier);
 
-				if (totalVegasSavings < 100000 && totalVegasSavings + prezWin >= 100000) {
+				if (totalVegasSavings < 100000 && totalVegasSavings + winnings >= 100000) {
 					achievements.show100000Bet ();
 				}
-				else if (totalVegasSavings < 50000 && totalVegasSavings + prezWin >= 50000) {
+				else if (totalVegasSavings < 50000 && totalVegasSavings + winnings >= 50000) {
 					achievements.show50000Bet ();
 				}
-				else if (totalVegasSavings < 25000 && totalVegasSavings + prezWin >= 25000) {
+				else if (totalVegasSavings < 25000 && totalVegasSavings + winnings >= 25000) {
 					achievements.show25000Bet ();
 				}
-				else if (totalVegasSavings < 10000 && totalVegasSavings + prezWin >= 10000) {
+				else if (totalVegasSavings < 10000 && totalVegasSavings + winnings >= 10000) {
 					achievements.show10000Bet ();
 				}
-				else if (totalVegasSavings < 1500 && totalVegasSavings + prezWin >= 1500) {
+				else if (totalVegasSavings < 1500 && totalVegasSavings + winnings >= 1500) {
 					achievements.show1000Bet ();
 				}
-				else if (totalVegasSavings < 1000 && totalVegasSavings + prezWin >= 1000) {
+				else if (totalVegasSavings < 1000 && totalVegasSavings + winnings >= 1000) {
 					achievements.show500Bet ();
 				}
 
 				if (modeName == gritModeName) {
-					if (totalVegasSavings < 100 && totalVegasSavings + prezWin > 100) {
+					if (totalVegasSavings < 100 && totalVegasSavings + winnings > 100) {
 						achievements.achieve ("BOLD");
 					}
-					if (totalVegasSavings < 50 && totalVegasSavings + prezWin > 50) {
+					if (totalVegasSavings < 50 && totalVegasSavings + winnings > 50) {
 						achievements.achieve ("FOOLISH");
 					}
 				}
 
 				if (tCards == 0) {
-					prezWin = Mathf.FloorToInt ((int)score * (vegasManager.cashMultiplier + vegasManager.rowClearBonus[vegasManager.currentWagerLevel,3]));
+					winnings = Mathf.FloorToInt ((int)score * (vegasManager.cashMultiplier + vegasManager.rowClearBonus[vegasManager.currentWagerLevel,3]));
 				}
-				totalVegasSavings += prezWin;
+				totalVegasSavings += winnings;
 
 				if (modeName == gritModeName) {
 					if(totalVegasSavings <= 0)
@@ -2278,10 +2278,10 @@ public class SiegeManager : Singleton<SiegeManager> {
 					go1.doAuxFunction = true;
 				}
 
-				GO_timeText.text = "Total: $" + prezWin.ToCommaString ();
+				GO_timeText.text = "Total: $" + winnings.ToCommaString ();
 				GO_timeText.gameObject.GetComponent<TimedObject>().showThis = true;
 
-				if (prezWin > biggestWin) {
+				if (winnings > biggestWin) {
 					var go = GO_timeText.gameObject.GetComponent<TimedObject>();
 					go.showAuxObject = true;
 					go.auxObject.GetComponent<TextMeshPro>().text = "New Biggest Win!";
@@ -2290,11 +2290,11 @@ public class SiegeManager : Singleton<SiegeManager> {
 					GO_timeText.gameObject.GetComponent<TimedObject>().showAuxObject = false;
 				}
 
-				if (totalVegasSavings - prezWin > 0) {
-					GO_totalClearText.text = "Total Bank: <#94B77B>$" + (totalVegasSavings - prezWin).ToCommaString();
+				if (totalVegasSavings - winnings > 0) {
+					GO_totalClearText.text = "Total Bank: <#94B77B>$" + (totalVegasSavings - winnings).ToCommaString();
 				}
 				else {
-					GO_totalClearText.text = "Total Bank: <#BE3A46>-$" + (((totalVegasSavings - prezWin) * -1).ToCommaString());
+					GO_totalClearText.text = "Total Bank: <#BE3A46>-$" + (((totalVegasSavings - winnings) * -1).ToCommaString());
 				}
 				GO_totalClearText.gameObject.GetComponent<TimedObject>().showThis = true;
 
@@ -2305,11 +2305,11 @@ public class SiegeManager : Singleton<SiegeManager> {
 					ObscuredPrefs.SetInt ("highscore_" + modeName, totalVegasSavings);
 				}
 
-				lifetimeWins += prezWin;
+				lifetimeWins += winnings;
 				ObscuredPrefs.SetInt ("lifetimeWins_" + modeName, lifetimeWins);
 
-				if (prezWin > biggestWin) {
-					biggestWin = prezWin;
+				if (winnings > biggestWin) {
+					biggestWin = winnings;
 					ObscuredPrefs.SetInt("biggestWin_" + modeName, biggestWin);
 				}
 
@@ -2341,13 +2341,13 @@ public class SiegeManager : Singleton<SiegeManager> {
 				}
 
 				//Force a Clear in Vegas Mode - it'll save their state and loadState will restore the sub_manager
-				int teMeVal = vegasManager.currentWagerLevel;
+				int savedWagerLevel = vegasManager.currentWagerLevel;
 
 				vegasManager.resetVegasGame ();
 				saveVegasState ();
 
 				if (tCards == 0) {
-					vegasManager.currentWagerLevel = teMeVal;
+					vegasManager.currentWagerLevel = savedWagerLevel;
 				}
 			}
 			else if (modeName == singleSeededModeName || modeName == doubleSeededModeName) {
@@ -2418,18 +2418,18 @@ public class SiegeManager : Singleton<SiegeManager> {
 
 			totalGamesFinished++;
 			ObscuredPrefs.SetInt ("totalGamesFinished_" + modeName, totalGamesFinished);
-			int tutMe = ObscuredPrefs.GetInt ("totalGamesFinished_single", 0) +
+			int gamesFinishedAllModes = ObscuredPrefs.GetInt ("totalGamesFinished_single", 0) +
 				ObscuredPrefs.GetInt ("totalGamesFinished_double", 0) +
 				ObscuredPrefs.GetInt ("totalGamesFinished_cribbage", 0) +
 				ObscuredPrefs.GetInt ("totalGamesFinished_vegas", 0) +
 				ObscuredPrefs.GetInt ("totalGamesFinished_grit", 0);
-			if (tutMe > 100) {
+			if (gamesFinishedAllModes > 100) {
 				achievements.achieve ("INTERESTED");
 			}
-			if (tutMe > 500) {
+			if (gamesFinishedAllModes > 500) {
 				achievements.achieve ("COMMITTED");
 			}
-			if (tutMe > 1000) {
+			if (gamesFinishedAllModes > 1000) {
 				achievements.achieve ("OBSESSED");
 			}
 			avgScore += score;

@@ -3336,12 +3336,12 @@ public class SiegeManager : Singleton<SiegeManager> {
 				}
 			}
 
-			int reallyCount = 0;
-			if (r1) {reallyCount ++; }
-			if (r2) {reallyCount ++; }
-			if (r3) {reallyCount ++; }
+			int rowsWithCards = 0;
+			if (r1) {rowsWithCards ++; }
+			if (r2) {rowsWithCards ++; }
+			if (r3) {rowsWithCards ++; }
 
-			if (reallyCount == 1) {
+			if (rowsWithCards == 1) {
 				PlayerPrefs.SetInt("doneTutorialPilesClear", 1);
 				doneTutorialPilesClear = true;
 				tutorialPilesClear.show ();
@@ -3392,13 +3392,13 @@ public class SiegeManager : Singleton<SiegeManager> {
 
 		bool clear = true;
 		int currentSuit = -1;
-		int numDogs = 0;
+		int nonEmptyPiles = 0;
 		tCards = 0;
 
 		List<int> tableValue = new List<int> ();
 		foreach (HandManager hand in piles) {
 			if (hand.cards.Count > 0) {
-				numDogs++;
+				nonEmptyPiles++;
 				int tableSuit = hand.cards[hand.cards.Count - 1].def.Suit;
 				int tableValueOne = hand.cards [hand.cards.Count - 1].def.Value;
 
@@ -3426,21 +3426,21 @@ public class SiegeManager : Singleton<SiegeManager> {
 				GO_gameStyleText.text = "Table Clear!";
 				totalClears ++;
 				ObscuredPrefs.SetInt ("totalClears_" + modeName, totalClears);
-				int tutMe = ObscuredPrefs.GetInt ("totalClears_single", 0) +
+				int clearsAllModes = ObscuredPrefs.GetInt ("totalClears_single", 0) +
 					ObscuredPrefs.GetInt ("totalClears_double", 0) +
 					ObscuredPrefs.GetInt ("totalClears_cribbage", 0) +
 					ObscuredPrefs.GetInt ("totalClears_vegas", 0) +
 					ObscuredPrefs.GetInt ("totalClears_grit", 0);
-				if (tutMe >= 1) {
+				if (clearsAllModes >= 1) {
 					achievements.achieve ("FINALLY");
 				}
-				if (tutMe >= 100) {
+				if (clearsAllModes >= 100) {
 					achievements.achieve ("CLEAN");
 				}
-				if (tutMe >= 250) {
+				if (clearsAllModes >= 250) {
 					achievements.achieve ("IMMACULATE");
 				}
-				if (tutMe >= 500) {
+				if (clearsAllModes >= 500) {
 					achievements.achieve ("SPOTLESS");
 				}
 				if (numTrashes < leastTrashes) {
@@ -3522,7 +3522,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 			achievements.achieve ("CHEATER");
 		}
 
-		if (numDogs == 9) {
+		if (nonEmptyPiles == 9) {
 			if (clear) {
 				achievements.achieve ("FLATLAND");
 			}

@@ -1300,66 +1300,66 @@ public class SiegeManager : Singleton<SiegeManager> {
 		fx_select4 = Resources.Load ("sounds/sounds2/s45") as AudioClip;
 		fx_deselect = Resources.Load ("sounds/sounds2/d") as AudioClip;
 
-		int cardA = 0;
+		int pileIndex = 0;
 		foreach (HandManager hand in piles) {
 			Vector3 holder = hand.transform.localPosition;
 			float height = 5.52f - 1.54f;
 			float width = 5.04f/2f;
-			if (cardA == 0) {
+			if (pileIndex == 0) {
 				holder.x = -1 * width;
 				holder.y = height;
 				holder.z = 0;
 
 			}
-			else if (cardA == 1) {
+			else if (pileIndex == 1) {
 				holder.x = 0;
 				holder.y = height;
 				holder.z = 0;
 
 			}
-			else if (cardA == 2) {
+			else if (pileIndex == 2) {
 				holder.x = width;
 				holder.y = height;
 				holder.z = 0;
 
 			}
-			else if (cardA == 3) {
+			else if (pileIndex == 3) {
 				holder.x = -1 * width;
 				holder.y = 0;
 				holder.z = 0;
 
 			}
-			else if (cardA == 4) {
+			else if (pileIndex == 4) {
 				holder.x = 0;
 				holder.y = 0;
 				holder.z = 0;
 
 			}
-			else if (cardA == 5) {
+			else if (pileIndex == 5) {
 				holder.x = width;
 				holder.y = 0;
 				holder.z = 0;
 
 			}
-			else if (cardA == 6) {
+			else if (pileIndex == 6) {
 				holder.x = -1 * width;
 				holder.y = -1 * (height);
 				holder.z = 0;
 
 			}
-			else if (cardA == 7) {
+			else if (pileIndex == 7) {
 				holder.x = 0;
 				holder.y = -1 * (height);
 				holder.z = 0;
 
 			}
-			else if (cardA == 8) {
+			else if (pileIndex == 8) {
 				holder.x = width;
 				holder.y = -1 * (height);
 				holder.z = 0;
 
 			}
-			cardA++;
+			pileIndex++;
 			hand.transform.localPosition = holder;
 		}
 

@@ -322,11 +322,11 @@ public class SiegeManager : Singleton<SiegeManager> {
 
 	public void gamecenterReportScore(int score, string leaderboard)
 	{
-		var leadeboard = new ISN_GKScore(leaderboard);
+		var gkScore = new ISN_GKScore(leaderboard);
 
-		leadeboard.Value = score;
+		gkScore.Value = score;
 
-		leadeboard.Report((result) => {
+		gkScore.Report((result) => {
 			if(result.IsSucceeded) {
 				Debug.Log ("Score Report Success");
 			} else {

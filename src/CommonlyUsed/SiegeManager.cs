@@ -1194,7 +1194,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 			if (biggestValue != 0 && biggestValue != 999999) {
 				Debug.Log("[Zalmevel] SUBMITTING SCORE ");
 			}
-			GooglePlayGames.PlayGamesPlatform.Instance.ReportScore((int)(biggestValue), getLeaderboardID (mode, "Time"), (bool success) => {});
+			GooglePlayGames.PlayGamesPlatform.Instance.ReportScore(biggestValue, getLeaderboardID (mode, "Time"), (bool success) => {});
 
 			if (lifetimeValue != 0) {
 				Debug.Log("[Zalmevel] SUBMITTING SCORE ");

@@ -2352,8 +2352,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 			}
 			else if (modeName == singleSeededModeName || modeName == doubleSeededModeName) {
 				if (tCards == 0) {
-					bool completedSeed = seededManager.completedLevel();
-					if (completedSeed) {
+					if (seededManager.completedLevel()) {
 						tryAgainButton.text = "Next Deck";
 					}
 					else {
@@ -3477,8 +3476,7 @@ public class SiegeManager : Singleton<SiegeManager> {
 						ObscuredPrefs.Save();
 
 						if (GooglePlayGames.PlayGamesPlatform.Instance.IsAuthenticated()) {
-							long milliseconds = ((long)(bestTime*1000));
-							GooglePlayGames.PlayGamesPlatform.Instance.ReportScore(milliseconds, getLeaderboardID (modeName, "Time"), (bool success) => {});
+							GooglePlayGames.PlayGamesPlatform.Instance.ReportScore((long)(bestTime*1000), getLeaderboardID (modeName, "Time"), (bool success) => {});
 						}
 
 						GO_timeText.gameObject.GetComponent<TimedObject>().showAuxObject = true;
